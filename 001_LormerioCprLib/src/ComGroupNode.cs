@@ -6,26 +6,6 @@ namespace Lormerio.CprLib {
 	// ----
 
 	// ----
-	#region ComGroupNode:UpdateGeneralTestTabEvent
-	public delegate void UpdateGeneralTestTabHandler();
-	#endregion
-
-	// ----
-	#region ComGroupNode:SetGroupModeEvent
-	public delegate void SetGroupModeHandler();
-	#endregion
-
-	// ----
-	#region ComGroupNode:ListViewComPortClearEvent
-	public delegate void ListViewComPortClearHandler();
-	#endregion
-
-	// ----
-	#region ComGroupNode:ListViewComPortAddEvent
-	public delegate void ListViewComPortAddHandler(TreeListViewItem item);
-	#endregion
-
-	// ----
 	
 	public class ComGroupNode : ComNode {
 		#region Constructor(s)

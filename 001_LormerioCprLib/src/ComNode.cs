@@ -1,53 +1,74 @@
-using System.Windows.Forms;
+namespace Lormerio.CprLib {
+	using System.Windows.Forms;
 
-namespace Lormerio.CprLib
-{
-	/// <summary>
-	/// Base class for nodes in the tree
-	/// </summary>
-	public class ComNode
-	{
-		protected TreeNode m_treeNode;
-		protected string m_text;
+	#region ComNode class definition
+	// ----
 
-		public ComNode(TreeNode treeNode)
-		{
+	public class ComNode {
+		#region Constructor(s)
+
+		public ComNode (TreeNode treeNode) {
 			m_treeNode = treeNode;
-			m_text = "ComNode";
+			m_text = m_treeNode.Text;
 		}
 
-        /// <summary>
-        /// Default display text. ToString returns it, so the node's label comes from here.
-        /// </summary>
-        public virtual string Text
-        {
-            get { return m_text; }
-        }
+		#endregion
+		#region Public Methods
+
+		// ----
 		/// <summary>
-		/// Base defaults: no port, port 0, disconnected, right pane shown. Subclasses override
+		/// Base defaults: no port, port 0, disconnected, no right pane. Subclasses override
 		/// them.
 		/// </summary>
-		public virtual ComPort CurComPort
-		{
-			get { return null; }
-		}
-		public virtual bool DisplayRightPane()
-		{
-			return true;
+		virtual public bool DisplayRightPane () {
+			return false;
 		}
 
-		public virtual int PortNumber
-		{
-			get { return 0; }
+		// ----
+		public override string ToString () {
+			// Shows the tree node's current label, not the text captured at construction, so a
+			// renamed node is reflected here but not in Text.
+			return m_treeNode.Text;
 		}
 
-		public virtual CprNetworkStatusEnum NetworkStatus
-		{
-			get { return CprNetworkStatusEnum.Disconnected; }
+		#endregion
+		#region Public Properties
+
+		// ----
+		virtual public ComPort CurComPort {
+			get {
+				// Base nodes have no port; only ComPortNode overrides this with a real port.
+				return null;
+			}
 		}
-		public override string ToString()
-		{
-			return Text;
+
+		// ----
+		virtual public int PortNumber {
+			get {
+				return 0;
+			}
 		}
+
+		// ----
+		virtual public string Text {
+			get {
+				return m_text;
+			}
+		}
+
+		// ----
+		virtual public CprNetworkStatusEnum NetworkStatus	{
+			get {
+				return CprNetworkStatusEnum.Disconnected;
+			}
+		}
+
+		#endregion
+
+		protected string m_text;
+		protected TreeNode m_treeNode;
 	}
+
+	// ----
+	#endregion
 }

@@ -6,31 +6,6 @@ namespace Lormerio.CprLib {
 	// ----
 
 	// ----
-	#region ComPortNode:CanModifEvent
-	public delegate bool CanModifyEventHandler(ComPort comPort, bool show);
-	#endregion
-
-	// ----
-	#region ComPortNode:SetComPortMode
-	public delegate void SetComPortModeHandler(ComPort comPort);
-	#endregion
-
-	// ----
-	#region ComPortNode:PopulateConfigEvent
-	public delegate void PopulateConfigHandler(ComPort comPort, CprPortConfig comPortConfig, CprDeviceProps devProps);
-	#endregion
-
-	// ----
-	#region ComPortNode:UpdateComPortTestTabEvent
-	public delegate void UpdateComPortTestTabHandler(ComPort comPort);
-	#endregion
-
-	// ----
-	#region ComPortNode:ConfigControlEnabledEvent
-	public delegate void ConfigControlEnabledHandler(ComPort comPort, bool enable);
-	#endregion
-
-	// ----
 	
 	public class ComPortNode : ComNode {
 		#region Constructor(s)

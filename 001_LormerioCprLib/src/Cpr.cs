@@ -74,7 +74,11 @@ namespace Lormerio.CprLib
 	public enum HideStatus
 	{
 		Hidden,
-		Visible
+		Visible,
+		/// <summary>
+		/// The state before the saved one is read; inaccessible ports are shown.
+		/// </summary>
+		Exclude
 	}
 
 	public enum ErrorLevel

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Lormerio.CprLib;
-using Lormerio.Products;
 
 using CprInProcessStatusHandler = Lormerio.CprLib.CprIf.CprInProcessStatusHandler;
 

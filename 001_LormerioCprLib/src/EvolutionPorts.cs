@@ -4,13 +4,6 @@ using System.Xml;
 namespace Lormerio.CprLib
 {
     /// <summary>
-    /// Delegate used to prompt for a password.
-    /// </summary>
-    /// <param name="device">Info about the device.</param>
-    /// <returns>DialogResult</returns>
-    public delegate System.Windows.Forms.DialogResult PromptPasswordHandler(Device device);
-
-    /// <summary>
     /// Static methods and properties for dealing with Evolution device ports.
     /// </summary>
     public class EvolutionPorts

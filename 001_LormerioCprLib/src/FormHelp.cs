@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Lormerio.Products;
 namespace Lormerio.CprLib
 {
 	public class FormHelp : System.Windows.Forms.Form

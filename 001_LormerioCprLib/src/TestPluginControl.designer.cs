@@ -3,26 +3,6 @@ using System.Windows.Forms;
 
 namespace Lormerio.CprLib
 {
-    /// <summary>
-    /// Delegate used when starting a test.
-    /// </summary>
-    /// <param name="pluginControl">User control derived from TestPluginControl</param>
-    /// <returns>True if the tests started successfully, False otherwise.</returns>
-    public delegate bool PluginStartTestHandler(object pluginControl);
-
-    /// <summary>
-    /// Delegate used to send a status message.
-    /// </summary>
-    /// <param name="status">Status message to display.</param>
-    /// <returns>void</returns>
-    public delegate void PluginStatusHandler(string status);
-
-    /// <summary>
-    /// Delegate used to send test complete status.
-    /// </summary>
-    /// <param name="pluginControl">User control derived from TestPluginControl</param>
-    public delegate void PluginTestCompleteHandler(object pluginControl);
-
     public class TestPluginControl : System.Windows.Forms.UserControl
     {
         /// <summary> 

@@ -193,8 +193,8 @@ namespace Lormerio.CprManager
 
 			// A port that is connected on the network or open locally cannot be edited. Either
 			// status alone blocks it.
-			if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.CPR_NETWORK_STATUS_CONNECTED ||
-				comPort.PortStatus.comStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+			if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.Connected ||
+				comPort.PortStatus.comStatus == CprPortStatusEnum.Open)
 			{
 				if (displayMsg)
 					MessageBox.Show("Editing Disabled for This Com Port!\nThe Com Port is currently open and/or connected.");
@@ -225,8 +225,8 @@ namespace Lormerio.CprManager
                     return false;
                 }
 
-                if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.CPR_NETWORK_STATUS_CONNECTED ||
-                    comPort.PortStatus.comStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+                if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.Connected ||
+                    comPort.PortStatus.comStatus == CprPortStatusEnum.Open)
                 {
                     MessageBox.Show("Editing Disabled for This Com Port!\nThe Com Port is currently open.");
                     return false;
@@ -392,7 +392,7 @@ namespace Lormerio.CprManager
                 comPort.PortStatus = cprPortStatus;
             }
 
-            if ( cprPortStatus.comStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+            if ( cprPortStatus.comStatus == CprPortStatusEnum.Open)
             {
                 // Opening the port only reveals the disconnect item. That item's Enabled and Tag
                 // are set only by the network check below, and the else branch hides it again when
@@ -402,7 +402,7 @@ namespace Lormerio.CprManager
                 closeComPortToolStripMenuItem.Tag = comPort;
             }
 
-            if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.CPR_NETWORK_STATUS_CONNECTED)
+            if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.Connected)
             {
                 disconnectToolStripMenuItem.Visible = true;
                 disconnectToolStripMenuItem.Enabled = true;
@@ -491,8 +491,8 @@ namespace Lormerio.CprManager
 				return false;
 			}
 
-			if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.CPR_NETWORK_STATUS_CONNECTED ||
-				comPort.PortStatus.comStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+			if (comPort.PortStatus.networkStatus == CprNetworkStatusEnum.Connected ||
+				comPort.PortStatus.comStatus == CprPortStatusEnum.Open)
 			{
 				MessageBox.Show("Resetting Disabled for This Com Port!\nThe Com Port is currently open.");
 				return false;
@@ -663,7 +663,7 @@ namespace Lormerio.CprManager
 				}
 
 				ClsGlobal.g_cprIf.CprFwIsExcludePortInList(43283u, 
-							CprNetFwIpProtocol.CPR_NETFW_PROTO_UDP);
+							CprNetFwIpProtocol.UDP);
 
 				m_cpModList = new ComPortList();
 				m_cpNewList = new ComPortList();
@@ -700,13 +700,13 @@ namespace Lormerio.CprManager
 						if (!comPort.NeedsRemoving && comPort.Modified)
 						{
 							// If the com port has modification and we are connected, disable save
-							if ( comPort.PortStatus.networkStatus == CprNetworkStatusEnum.CPR_NETWORK_STATUS_CONNECTED ||
-								comPort.PortStatus.comStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+							if ( comPort.PortStatus.networkStatus == CprNetworkStatusEnum.Connected ||
+								comPort.PortStatus.comStatus == CprPortStatusEnum.Open)
 							{
 								MessageBox.Show($"Com Port {comPort.PortNumber} is currently open.\nPlease close it before saving.");
 								m_quitComStatus = false;
 								this.timer_Status.Enabled = true;
-								Error.Message(ErrorLevel.CORE_UTIL_ERRLVL_ERR, @"The Save Settings operation has been cancelled!", 
+								Error.Message(ErrorLevel.Severe, @"The Save Settings operation has been cancelled!", 
 											  new StatusTextHandler(StatusTextHandler), 
 											  new ToolTipTextHandler(ToolTipTextHandler), false);
 								this.Cursor = curs;
@@ -724,7 +724,7 @@ namespace Lormerio.CprManager
 									MessageBox.Show($"Com Port {comPort.PortNumber} has a Listen Mode TCP Port of 0.\nPlease change this before saving.");
 									m_quitComStatus = false;
 									this.timer_Status.Enabled = true;
-									Error.Message(ErrorLevel.CORE_UTIL_ERRLVL_ERR, @"The Save Settings operation has been cancelled!", 
+									Error.Message(ErrorLevel.Severe, @"The Save Settings operation has been cancelled!", 
 												  new StatusTextHandler(StatusTextHandler), 
 												  new ToolTipTextHandler(ToolTipTextHandler), false);
 									this.Cursor = curs;
@@ -739,7 +739,7 @@ namespace Lormerio.CprManager
 									MessageBox.Show($"Com Port {comPort.PortNumber} has a an IP Address of 0.0.0.0.\nPlease change this before saving.");
 									m_quitComStatus = false;
 									this.timer_Status.Enabled = true;
-									Error.Message(ErrorLevel.CORE_UTIL_ERRLVL_ERR, @"The Save Settings operation has been cancelled!", 
+									Error.Message(ErrorLevel.Severe, @"The Save Settings operation has been cancelled!", 
 												  new StatusTextHandler(StatusTextHandler), 
 												  new ToolTipTextHandler(ToolTipTextHandler), false);
 									this.Cursor = curs;
@@ -756,7 +756,7 @@ namespace Lormerio.CprManager
 								MessageBox.Show($"Com Port {comPort.PortNumber} has a a TCP Port of 0\nPlease change this before saving.");
 								m_quitComStatus = false;
 								this.timer_Status.Enabled = true;
-								Error.Message(ErrorLevel.CORE_UTIL_ERRLVL_ERR, @"The Save Settings operation has been cancelled!", 
+								Error.Message(ErrorLevel.Severe, @"The Save Settings operation has been cancelled!", 
 											  new StatusTextHandler(StatusTextHandler), 
 											  new ToolTipTextHandler(ToolTipTextHandler), false);
 								this.Cursor = curs;
@@ -770,7 +770,7 @@ namespace Lormerio.CprManager
 						// background save still has them in m_cpModList.
 						if (comPort.IsNew)
 						{
-							if (comPort.ComStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+							if (comPort.ComStatus == CprPortStatusEnum.Open)
 							{	
 								PromptOpened(comPort.PortNumber);
 								this.Cursor = curs;
@@ -786,7 +786,7 @@ namespace Lormerio.CprManager
 						}
 						else if (comPort.Modified)
 						{
-							if (comPort.ComStatus == CprPortStatusEnum.CPR_PORT_STATUS_OPENED)
+							if (comPort.ComStatus == CprPortStatusEnum.Open)
 							{
 								PromptOpened(comPort.PortNumber);
 								this.Cursor = curs;
@@ -841,7 +841,7 @@ namespace Lormerio.CprManager
 					// Re-enable com port status
 					m_quitComStatus = false;
 					this.timer_Status.Enabled = true;
-					Error.Message(ErrorLevel.CORE_UTIL_ERRLVL_ERR, @"Error saving settings!", 
+					Error.Message(ErrorLevel.Severe, @"Error saving settings!", 
 								  new StatusTextHandler(StatusTextHandler), 
 								  new ToolTipTextHandler(ToolTipTextHandler), true, ex);
 					Cursor = curs;

@@ -1,4 +1,3 @@
-using Extensions;
 using System;
 using System.IO;
 using System.Collections;
@@ -11,9 +10,7 @@ using Lormerio.CprLib;
 using Lormerio.Common;
 using System.Security.Permissions;
 using System.Security.Principal;
-using LtxLib;
 using Lormerio;
-using Lormerio.UI.Controls;
 
 namespace Lormerio.CprManager
 {
@@ -284,7 +281,7 @@ namespace Lormerio.CprManager
                             break;
                         if (ExcludedIds.Contains(rawDev.id))
                             continue;
-                        FirmwareType ft = m_products.GetFirmwareType(rawDev.id);
+                        Common.FirmwareType ft = m_products.GetFirmwareType(rawDev.id);
                         Device dev = new Device(rawDev.id, rawDev.ipAddr,
                             rawDev.interfaceIpAddr, rawDev.tcpPort1, rawDev.macAddr, ft);
 
@@ -422,7 +419,7 @@ namespace Lormerio.CprManager
 
                         try
                         {
-                            FirmwareType ft = m_products.GetFirmwareType(rawDev.id);
+                            Common.FirmwareType ft = m_products.GetFirmwareType(rawDev.id);
                             Device dev = new Device(rawDev.id, rawDev.ipAddr,
                                 rawDev.interfaceIpAddr, rawDev.tcpPort1, rawDev.macAddr, ft);
 
@@ -887,7 +884,7 @@ namespace Lormerio.CprManager
                     ComPortNode node = (ComPortNode)theNode.Tag;
                     ComPort cp = node.ComPort;
                     /*must be raw_tcp and cprcomport only*/
-                    if (cp.IsCprComPort && cp.ListenMode == ListenMode.Startup)
+                    if (cp.IsCprComPort && cp.ListenMode == 0)
                     {
 
                         System.Windows.Forms.TextBox[] IPAddresses = this.configControl1.ServiceControl.IPAddresses;

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using Microsoft.Win32;
 using Lormerio;
 using Lormerio.CprLib;
-using Lormerio.LtxLib;
 
 namespace Lormerio.CprManager
 {
@@ -199,7 +198,7 @@ namespace Lormerio.CprManager
                                 string hideStatus = (string)GetValue(appkey, "InaccessibleHideStatus");
                                 // Only "Hidden" hides inaccessible ports. Any other value leaves
                                 // them visible.
-                                treeViewControl1.InaccessibleHideStatus = (hideStatus == "Hidden") ? HideStatus.eHidden : HideStatus.eVisible;
+                                treeViewControl1.InaccessibleHideStatus = (hideStatus == "Hidden") ? HideStatus.Hidden : HideStatus.Visible;
                             }
                             catch { }
 
@@ -214,7 +213,7 @@ namespace Lormerio.CprManager
                                 // An unparsable or missing name falls back to TCP-only search.
                                 opt.DeviceSearch = (DeviceSearch)Enum.Parse(typeof(DeviceSearch), (string)GetValue(appkey, "DeviceSearch"));
                             }
-                            catch { opt.DeviceSearch = DeviceSearch.eTcpOnly; }
+                            catch { opt.DeviceSearch = DeviceSearch.Never; }
                         }
                     }
                     // True means the key under CurrentUser could be opened. It does not mean every
@@ -454,9 +453,9 @@ namespace Lormerio.CprManager
                                     {
                                         this.configControl1.UpdateStatus();
                                         // Config editing is turned off for a port while its
-                                        // network status is Failure or its com status is
-                                        // Inaccessible, and turned on otherwise.
-                                        comPortNode_ConfigControlEnabledEvent(pnode.ComPort, (pnode.ComPort.PortStatus.networkStatus == CprNetworkStatusEnum.Failure || pnode.ComPort.PortStatus.comStatus == CprPortStatusEnum.Inaccessible) ? false : true);
+                                        // network status or its com status is Error, and
+                                        // turned on otherwise.
+                                        comPortNode_ConfigControlEnabledEvent(pnode.ComPort, (pnode.ComPort.PortStatus.networkStatus == CprNetworkStatusEnum.Error || pnode.ComPort.PortStatus.comStatus == CprPortStatusEnum.Error) ? false : true);
                                         UpdateTestTabStatus(pnode.ComPort);
                                     }
                                     catch { }
@@ -471,9 +470,9 @@ namespace Lormerio.CprManager
                                             if (lvwPortNode.SubItems.Count > 3)
                                             {
                                                 // Normal colors are used only while the port is
-                                                // NotIdle and the network is Stabilized. Every other
+                                                // Closed and the network is Disconnected. Every other
                                                 // combination shows the open colors.
-                                                if (pnode.ComPort.ComStatus == CprPortStatusEnum.NotIdle && pnode.ComPort.NetworkStatus == CprNetworkStatusEnum.Stabilized)
+                                                if (pnode.ComPort.ComStatus == CprPortStatusEnum.Closed && pnode.ComPort.NetworkStatus == CprNetworkStatusEnum.Disconnected)
                                                 {
                                                     lvwPortNode.ForeColor = ComPort.ForeNormalColor;
                                                     lvwPortNode.BackColor = ComPort.BackNormalColor;

@@ -237,7 +237,7 @@ namespace Lormerio.CprManager
                     // NetworkStatus checks below see the port's state at this moment.
                     currentCom.PortStatus = ClsGlobal.g_cprIf._GetPortStatus(currentCom.PortNumber); //v4.1 Get absolute port status
 
-                    if (currentCom.ListenMode != ListenMode.Disabled)
+                    if (currentCom.ListenMode != 0)
                     {
                         disconnectToolStripMenuItem.Visible = true;
                         if (currentCom.NetworkStatus == CprNetworkStatusEnum.Connected)
@@ -388,13 +388,13 @@ namespace Lormerio.CprManager
 
             // Holding Ctrl and Shift while choosing the menu item passes true as the last
             // argument.
-            FormCfgBrowse f = new FormCfgBrowse(this.m_products, this.m_products.PibInformation.PibDownloadFile, EvletixApplication.Manager, false, kb.CtrlKeyDown && kb.ShiftKeyDown);
+            FormCfgBrowse f = new FormCfgBrowse(this.m_products, this.m_products.PibInformation.PibDownloadFile, LtxApplication.CPR, false, kb.CtrlKeyDown && kb.ShiftKeyDown);
             f.ShowDialog();
         }
 
         private void SetShowHideTSB(HideStatus hideStatus)
         {
-            if (hideStatus == HideStatus.Hide)
+            if (hideStatus == HideStatus.Hidden)
             {
                 tsbHideComPorts.Visible = false;
                 tsbShowComPorts.Visible = true;
@@ -408,14 +408,14 @@ namespace Lormerio.CprManager
 
         private void tsbHideComPorts_Click(object sender, EventArgs e)
         {
-            treeViewControl1.InaccessibleHideStatus = HideStatus.Hide;
+            treeViewControl1.InaccessibleHideStatus = HideStatus.Hidden;
             SetShowHideTSB(treeViewControl1.InaccessibleHideStatus);
             RefreshComPortView();
         }
 
         private void tsbShowComPorts_Click(object sender, EventArgs e)
         {
-            treeViewControl1.InaccessibleHideStatus = HideStatus.Show;
+            treeViewControl1.InaccessibleHideStatus = HideStatus.Visible;
             SetShowHideTSB(treeViewControl1.InaccessibleHideStatus);
             RefreshComPortView();
         }
@@ -635,12 +635,12 @@ namespace Lormerio.CprManager
         private void tlvDevices_BeforeExpand(object sender, TreeListViewCancelEventArgs e)
         {
             Device myDevice = null;
-            FirmwareType myFirmwareType = null;
+            Common.FirmwareType myFirmwareType = null;
             try
             {
                 if (e.Item != null)
                 {
-                    if (this.options.DeviceSearch == DeviceSearch.Probe_All_Ports)
+                    if (this.options.DeviceSearch == DeviceSearch.BeforeExpand)
                     {
                         myDevice = e.Item.Tag as Device;
                         myFirmwareType = m_products.GetFirmwareType(myDevice.Type);

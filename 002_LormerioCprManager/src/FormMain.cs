@@ -222,7 +222,7 @@ namespace Lormerio.CprManager
                 {
                     // The version suffix is optional; if it cannot be read, the bare application
                     // name is used.
-                    appName = appName + " " + Lormerio.Common.LtxCommon.GetVersion(Assembly.GetExecutingAssembly().GetName().Version);
+                    appName = appName + " " + Lormerio.Common.EvletixCommon.GetVersion(Assembly.GetExecutingAssembly().GetName().Version);
                 }
                 catch
                 { }
@@ -311,7 +311,7 @@ namespace Lormerio.CprManager
                 }
                 catch (Exception e)
                 {
-                    Error.Message(ErrorLevel.Serious, "Error retrieving com ports!", new StatusTextHandler(this.StatusTextHandler), new ToolTipTextHandler(this.ToolTipTextHandler), true, e);
+                    Error.Message(ErrorLevel.Severe, "Error retrieving com ports!", new StatusTextHandler(this.StatusTextHandler), new ToolTipTextHandler(this.ToolTipTextHandler), true, e);
                     Status = "Error retrieving com ports!";
                 }
 
@@ -384,7 +384,7 @@ namespace Lormerio.CprManager
 
         private void UpdateProducts()
         {
-            m_products = new Products(LtxApplication.CPR, PibxDirectory, PibxFilename);
+            m_products = new Common.Products(LtxApplication.CPR, PibxDirectory, PibxFilename);
         }
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace Lormerio.CprManager
         {
             if (comPort.IsCprComPort)
             {
-                if (comPort.ListenMode != ListenModeEnum.Disabled)
+                if (comPort.ListenMode != 0)
                 {
                     disconnectToolStripMenuItem.Visible = true;
                     if (comPort.NetworkStatus == CprNetworkStatusEnum.Connected)

@@ -335,7 +335,7 @@ namespace Lormerio.CprManager
 
         if (LocalTestIsRunning)
         {
-          if ((m_curComPort.ComStatus == CprPortStatusEnum.PortStatus_Closed) &&
+          if ((m_curComPort.ComStatus == CprPortStatusEnum.Closed) &&
             (btnOpenClose.Text == "Close"))
           {
             // May have been closed by someone else, so close on this end.
@@ -422,7 +422,7 @@ namespace Lormerio.CprManager
         lblPortStatus.Text = comPort.ComStatusString;
         lblNetworkStatus.Text = ClsGlobal.FormatNetworkStatusString(comPort);
 
-        if (comPort.PortStatus.comStatus == CprPortStatusEnum.PortStatus_Open)
+        if (comPort.PortStatus.comStatus == CprPortStatusEnum.Open)
         {
           btnOpenClose.Text = "Close";
 

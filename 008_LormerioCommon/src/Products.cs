@@ -210,7 +210,7 @@ namespace Lormerio.Common
                         ofd.AddExtension = true;
                         ofd.DefaultExt = "pibx";
                         ofd.Filter = "PIB XML Files (*.pibx)|*.pibx|All Files (*.*)|*.*";
-                        ofd.Title = LtxResource.GetString("Title", "OpenPibFile");
+                        ofd.Title = EvletixResource.GetString("Title", "OpenPibFile");
                         ofd.InitialDirectory = Environment.CurrentDirectory;
                         DialogResult result = ofd.ShowDialog();
                         if (result == DialogResult.OK)
@@ -240,7 +240,7 @@ namespace Lormerio.Common
 
         // returns true if it copied (because it didn't exist before or is
         // newer than the existing file
-        public bool CopyPibx()
+        public bool CopyPibx(string keyPath)
         {
             bool copy = false;
             string copyTo = "";
@@ -260,15 +260,6 @@ namespace Lormerio.Common
             try
             {
                 bool doCopy = true;
-                string subKey = Path.GetFileNameWithoutExtension(m_pibxFile);
-                if (subKey.ToUpper() != "GENERIC")
-                {
-                    subKey = "\\" + subKey;
-                }
-                else
-                {
-                    subKey = "";
-                }
                 try
                 {
                     // get install date, time from registry
@@ -277,7 +268,7 @@ namespace Lormerio.Common
                     // this may throw an exception if the user does not
                     // have sufficient priviledges
 
-                    softwareUserSubKey = Registry.CurrentUser.CreateSubKey("Software" + subKey);
+                    softwareUserSubKey = Registry.CurrentUser.CreateSubKey(keyPath);
 
                     if (softwareUserSubKey != null)
                     {
@@ -292,7 +283,7 @@ namespace Lormerio.Common
 
                                     // try to read the lormerio copies
                                     RegistryKey lmSubKey = null;
-                                    lmSubKey = Registry.LocalMachine.OpenSubKey("Software" + subKey);
+                                    lmSubKey = Registry.LocalMachine.OpenSubKey(keyPath);
 
                                     if (lmSubKey != null)
                                     {
@@ -1092,7 +1083,7 @@ namespace Lormerio.Common
                                             object obj = Enum_Parse(typeof(BaudRate), result);
                                             if (obj == null)
                                             {
-                                                firmwareType.FinalBaudRate = BaudRate.v115200;
+                                                firmwareType.FinalBaudRate = BaudRate._115200;
                                             }
                                             else
                                             {
@@ -1107,7 +1098,7 @@ namespace Lormerio.Common
                                             object obj = Enum_Parse(typeof(BaudRate), result);
                                             if (obj == null)
                                             {
-                                                firmwareType.InitialBaudRate = BaudRate.v115200;
+                                                firmwareType.InitialBaudRate = BaudRate._115200;
                                             }
                                             else
                                             {
