@@ -1,0 +1,9 @@
+#!/bin/sh
+# Builds every assembly into bin/ (restoring NuGet packages) and runs all tests under Xvfb.
+# The console runner is run from bin/, so that the program's Application.StartupPath is bin/.
+set -e
+cd "$(dirname "$0")"
+dotnet build -c Release CprManager.slnx
+cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/"* bin/
+cd bin
+MONO_IOMAP=all xvfb-run -a mono xunit.console.exe Tests.dll -parallel none -noshadow

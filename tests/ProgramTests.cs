@@ -1,0 +1,112 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Lormerio.CprLib;
+using Lormerio.CprManager;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>FormMain against the driver stand-in, driven through its own handlers.</summary>
+	[Collection("serial")]
+	public class ProgramTests
+	{
+		private static CheckBox[] Boxes(FormMain form, params int[] add)
+		{
+			FormComPorts dlg = new FormComPorts(Helpers.Field<ComPortList>(form, "m_comPorts"));
+			foreach (int n in add)
+				dlg.CheckBoxes[n - 1].Checked = true;
+			return dlg.CheckBoxes;
+		}
+
+		private static void WaitUntil(Func<bool> done)
+		{
+			Stopwatch sw = Stopwatch.StartNew();
+			while (!done() && sw.ElapsedMilliseconds < 15000)
+				Application.DoEvents();
+			Assert.True(done());
+		}
+
+		[Fact]
+		public void StartListsDriverPortsInTheTree()
+		{
+			Helpers.FreshDriver();
+			ComPort port = new ComPort(12);
+			port.AddService(new Device("IP", "127.0.0.1", 10012));
+			new CprIfWrapper().AddPort(port);
+			using (FormMain form = new FormMain())
+			{
+				TreeNode node = form.treeViewControl1.FindComTreeNode("Com 12", false);
+				Assert.NotNull(node);
+				Assert.Equal("Com 12 - 12", node.Parent.Text);
+			}
+		}
+
+		[Fact]
+		public void AddedPortsArePendingUntilSavedThenReachTheDriver()
+		{
+			Helpers.FreshDriver();
+			using (FormMain form = new FormMain())
+			{
+				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 5, 6) });
+				Assert.True(form.Modified);
+				Assert.NotNull(form.treeViewControl1.FindComTreeNode("Com 5 (New)", false));
+				Assert.Empty(new CprIfWrapper().GetComPorts());
+
+				using (Helpers.Answer("Yes"))
+				{
+					Assert.True(form.SaveSettings());
+					WaitUntil(() => !form.Modified);
+				}
+				ComPortList saved = new CprIfWrapper().GetComPorts();
+				Assert.Equal(2, saved.Count);
+				Assert.True(saved[0].IsCprComPort);
+			}
+		}
+
+		[Fact]
+		public void CpcFileRoundTripStagesPortsAsEdits()
+		{
+			string dir = Helpers.FreshDriver();
+			ComPort port = new ComPort(8);
+			port.AddService(new Device("IP", "192.0.2.8", 4008));
+			new CprIfWrapper().AddPort(port);
+			string file = Path.Combine(dir, "saved.cpc");
+			using (FormMain form = new FormMain())
+			{
+				Assert.True((bool)Helpers.Call(form, "saveComPortConfig", file));
+			}
+			Helpers.FreshDriver();
+			using (FormMain form = new FormMain())
+			{
+				Assert.True((bool)Helpers.Call(form, "openComPortConfig", file));
+				ComPortList ports = Helpers.Field<ComPortList>(form, "m_comPorts");
+				Assert.Equal(8, ports[0].PortNumber);
+				Assert.Equal("192.0.2.8", ports[0].Services[0].IPAddrString);
+				Assert.True(ports[0].IsNew || ports[0].Modified);
+				Assert.Empty(new CprIfWrapper().GetComPorts());
+			}
+		}
+
+		[Fact]
+		public void SearchHandlersShowDeviceFileRowsAndSkipExcludedIds()
+		{
+			Helpers.FreshDriver("C4|192.0.2.10|00:20:4a:00:00:01|Lab Server|Port A|Port B|10001|10002\n" +
+				"C1|192.0.2.12|00:20:4a:00:00:03|Single|Port|x|10001|0\n");
+			using (FormMain form = new FormMain())
+			{
+				typeof(FormMain).GetField("ExcludedIds", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, "C1");
+				typeof(FormMain).GetField("m_searchInProgress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, true);
+				DoWorkEventArgs work = new DoWorkEventArgs(new object[] { Cursors.Default });
+				Helpers.Call(form, "bgWrkr_Search_DoWork", null, work);
+				Helpers.Call(form, "bgWrkr_Search_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(work.Result, null, false));
+				TreeListView devices = Helpers.Field<TreeListView>(form, "tlvDevices");
+				Assert.Single(devices.Items);
+				Assert.Equal("Lab Server", devices.Items[0].SubItems[7].Text);
+				Assert.Equal(3, devices.Items[0].Items.Count);    // the further TCP ports of a 4 port type
+			}
+		}
+	}
+}
