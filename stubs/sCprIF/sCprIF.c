@@ -92,6 +92,11 @@ static int hexIn(const char *s, void *p, size_t n)
     for (size_t i = 0; i < n; i++) { unsigned v; if (sscanf(s + 2 * i, "%2x", &v) != 1) return -1; ((uint8_t *)p)[i] = (uint8_t)v; }
     return 0;
 }
+/* Each call holds the state lock from its load() to its return, so threads do not interleave. */
+static pthread_mutex_t stateMtx = PTHREAD_MUTEX_INITIALIZER;
+static void unlockState(int *unused) { pthread_mutex_unlock(&stateMtx); }
+#define LOAD() pthread_mutex_lock(&stateMtx); int stateLock __attribute__((cleanup(unlockState))) = 0; load()
+
 static void load(void)
 {
     char buf[512], line[4096]; FILE *f = fopen(path("CPRIF_STATE", ".cprif-state", buf), "r");
@@ -113,8 +118,9 @@ static void load(void)
 }
 static int save(void)
 {
-    char buf[512]; FILE *f = fopen(path("CPRIF_STATE", ".cprif-state", buf), "w");
-    if (!f) return -12;
+    char buf[512], tmp[520]; FILE *f; const char *file = path("CPRIF_STATE", ".cprif-state", buf);
+    snprintf(tmp, sizeof tmp, "%s.tmp", file);
+    if (!(f = fopen(tmp, "w"))) return -12;
     for (int n = 1; n <= MAX_PORTS; n++) if (ports[n].used) {
         fprintf(f, "port %d %d %d %d ", n, ports[n].hasInfo, ports[n].comStatus, ports[n].netStatus);
         if (ports[n].hasInfo) hexOut(f, &ports[n].info, sizeof(CprPortInfo));
@@ -124,7 +130,7 @@ static int save(void)
     for (int i = 0; i < nFwPorts; i++) fprintf(f, "fwport %u %u %s\n", fwPorts[i].port, fwPorts[i].proto, fwPorts[i].name);
     for (int i = 0; i < nFwApps; i++) fprintf(f, "fwapp %s\n", fwApps[i]);
     fclose(f);
-    return 0;
+    return rename(tmp, file) ? -12 : 0;   /* readers in other processes see the old or the new file */
 }
 static void markChanged(int n)
 {
@@ -141,7 +147,7 @@ int CprIsAdmin(void) { return geteuid() == 0 ? 1 : 0; }
 
 int CprGetPortMap(CprPortMap *map)
 {
-    int k = 0; load();
+    int k = 0; LOAD();
     memset(map, 0, sizeof *map);
     for (int n = 1; n <= MAX_PORTS && k < 257; n++) if (ports[n].used) {
         memcpy(map->PortArray + 20 * k, &n, 4);
@@ -156,7 +162,7 @@ int CprGetPortUsage(uint8_t *buffer, int size, int *reported)
 {
     *reported = MAX_PORTS;
     if (!buffer || size <= 0) return 0;
-    load();
+    LOAD();
     memset(buffer, 0, size);
     for (int n = 1; n <= MAX_PORTS && n <= size; n++) {
         char name[16]; snprintf(name, sizeof name, "COM%d", n);
@@ -167,7 +173,7 @@ int CprGetPortUsage(uint8_t *buffer, int size, int *reported)
 
 int GetPortInfoFromDriver(CprPortInfo *info, int port)
 {
-    load();
+    LOAD();
     if (!validPort(port) || !ports[port].used || !ports[port].hasInfo) return ST_PORT_NOT_FOUND;
     *info = ports[port].info;
     return 0;
@@ -176,19 +182,19 @@ int GetPortInfoFromDriver(CprPortInfo *info, int port)
 int CprSetPortInfo(CprPortInfo *info)
 {
     int n = info->portNumber, st = 0;
-    load();
+    LOAD();
     if (!validPort(n) || !ports[n].used) st = ST_PORT_NOT_FOUND;
     else { ports[n].info = *info; ports[n].hasInfo = 1; st = save(); }
     logCall(n, st, "CprSetPortInfo COM%d: %d", n, st);
     return st;
 }
 
-int CprGetDefaultPortInfo(CprPortInfo *info) { load(); if (!hasDef) return ST_PORT_NOT_FOUND; *info = defInfo; return 0; }
-int CprSetDefaultPortInfo(CprPortInfo *info) { load(); defInfo = *info; hasDef = 1; logCall(0, 0, "CprSetDefaultPortInfo"); return save(); }
+int CprGetDefaultPortInfo(CprPortInfo *info) { LOAD(); if (!hasDef) return ST_PORT_NOT_FOUND; *info = defInfo; return 0; }
+int CprSetDefaultPortInfo(CprPortInfo *info) { LOAD(); defInfo = *info; hasDef = 1; logCall(0, 0, "CprSetDefaultPortInfo"); return save(); }
 
 int CprAddPort(int port, int updateDriver)
 {
-    int st = 0; load();
+    int st = 0; LOAD();
     if (!validPort(port)) st = ST_INVALID_PORT;
     else if (ports[port].used) st = ST_PORT_EXISTS;
     else { memset(&ports[port], 0, sizeof(Port)); ports[port].used = 1; st = save(); }
@@ -198,7 +204,7 @@ int CprAddPort(int port, int updateDriver)
 
 int AddPorts(uint8_t *list, int num)
 {
-    load();
+    LOAD();
     for (int i = 0; i < num; i++) {
         int n = list[i];
         if (!validPort(n) || ports[n].used) { list[i] = 0; continue; }
@@ -210,7 +216,7 @@ int AddPorts(uint8_t *list, int num)
 
 int CprRemovePort(int port)
 {
-    int st = 0; load();
+    int st = 0; LOAD();
     if (!validPort(port) || !ports[port].used) st = ST_PORT_NOT_FOUND;
     else { memset(&ports[port], 0, sizeof(Port)); st = save(); }
     logCall(port, st, "CprRemovePort COM%d: %d", port, st);
@@ -219,7 +225,7 @@ int CprRemovePort(int port)
 
 int CprReleasePort(int port)
 {
-    int st = 0; load();
+    int st = 0; LOAD();
     if (!validPort(port) || !ports[port].used) st = ST_PORT_NOT_FOUND;
     else if (ports[port].hasInfo) st = ST_INVALID_ARG;   /* only a port without settings is an orphan */
     else { memset(&ports[port], 0, sizeof(Port)); st = save(); }
@@ -230,7 +236,7 @@ int CprReleasePort(int port)
 int GetDeviceProps(int port, CprDeviceProps *props)
 {
     char buf[64];
-    load(); memset(props, 0, sizeof *props);
+    LOAD(); memset(props, 0, sizeof *props);
     if (!validPort(port) || !ports[port].used || !ports[port].hasInfo) return ST_PORT_NOT_FOUND;
     snprintf(buf, sizeof buf, "Secure Com Port (COM%d)", port); wput(props->friendlyName, 100, buf);
     snprintf(buf, sizeof buf, "\\Device\\sCpr%d", port); wput(props->deviceName, 100, buf);
@@ -241,7 +247,7 @@ int GetDeviceProps(int port, CprDeviceProps *props)
 /* ---- status ---- */
 int CprGetPortStatus(CprPortStatus *s)
 {
-    int n = s->portNumber; load();
+    int n = s->portNumber; LOAD();
     if (!validPort(n) || !ports[n].used) return ST_PORT_NOT_FOUND;
     s->comStatus = ports[n].comStatus; s->networkStatus = ports[n].netStatus;
     memset(s->Address, 0, sizeof s->Address); s->Port = 0;
@@ -278,7 +284,7 @@ int CprCancelComStatus(void)
 
 static int setStatus(int port, int com, int net, const char *what)
 {
-    int st = 0; load();
+    int st = 0; LOAD();
     if (!validPort(port) || !ports[port].used) st = ST_PORT_NOT_FOUND;
     else {
         if (com >= 0) ports[port].comStatus = (uint16_t)com;
@@ -380,10 +386,10 @@ int CprSetDeviceAndPortNames(const char *ip, const char *devName, const char *p1
 static int fwFind(uint32_t port, uint32_t proto) { for (int i = 0; i < nFwPorts; i++) if (fwPorts[i].port == port && fwPorts[i].proto == proto) return i; return -1; }
 static void narrow(char *dst, size_t n, const uint16_t *w) { size_t i = 0; for (; w && w[i] && i + 1 < n; i++) dst[i] = (char)w[i]; dst[i] = 0; }
 int CprFW_IsFirewallEnabled(int *on) { *on = 1; return 0; }
-int CprFW_IsExcludePortInList(uint32_t port, uint32_t proto, int *in) { load(); *in = fwFind(port, proto) >= 0; return 0; }
+int CprFW_IsExcludePortInList(uint32_t port, uint32_t proto, int *in) { LOAD(); *in = fwFind(port, proto) >= 0; return 0; }
 int CprFW_AddExcludePort(uint32_t port, uint32_t proto, const uint16_t *name)
 {
-    load();
+    LOAD();
     if (fwFind(port, proto) < 0 && nFwPorts < 64) {
         fwPorts[nFwPorts].port = port; fwPorts[nFwPorts].proto = proto; narrow(fwPorts[nFwPorts].name, 128, name); nFwPorts++;
     }
@@ -392,7 +398,7 @@ int CprFW_AddExcludePort(uint32_t port, uint32_t proto, const uint16_t *name)
 }
 int CprFW_RemoveExcludePort(uint32_t port, uint32_t proto)
 {
-    int i; load();
+    int i; LOAD();
     if ((i = fwFind(port, proto)) < 0) return ST_INVALID_ARG;
     fwPorts[i] = fwPorts[--nFwPorts];
     logCall(0, 0, "CprFW_RemoveExcludePort %u/%u", port, proto);
@@ -400,14 +406,14 @@ int CprFW_RemoveExcludePort(uint32_t port, uint32_t proto)
 }
 int CprFW_IsAppNameInList(const char *app, int *in)
 {
-    load(); *in = 0;
+    LOAD(); *in = 0;
     for (int i = 0; i < nFwApps; i++) if (!strncmp(fwApps[i], app, strlen(app)) && fwApps[i][strlen(app)] == '\t') *in = 1;
     return 0;
 }
 int CprFW_AddAppName(const uint16_t *app, const uint16_t *name)
 {
     char a[128], nm[120]; narrow(a, sizeof a, app); narrow(nm, sizeof nm, name);
-    load();
+    LOAD();
     if (nFwApps < 64) snprintf(fwApps[nFwApps++], 256, "%s\t%s", a, nm);
     logCall(0, 0, "CprFW_AddAppName %s", a);
     return save();
