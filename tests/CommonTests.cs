@@ -42,8 +42,9 @@ namespace Tests
 		[Fact]
 		public void VersionStringFormat()
 		{
-			Assert.Equal(EvletixCommon.GetVersion(new Version(4, 3, 0, 0)), EvletixCommon.GetVersion(new Version(4, 3, 0, 0)));
-			Assert.NotEqual(EvletixCommon.GetVersion(new Version(4, 3, 0, 0)), EvletixCommon.GetVersion(new Version(4, 305, 0, 0)));
+			// Minor 305 is build 3, revision 5; revision 2005 is status T, equipment 5.
+			Assert.Equal("4.3.5.12T5", EvletixCommon.GetVersion(new Version(4, 305, 12, 2005)));
+			Assert.Equal("4.0.3.0", EvletixCommon.GetVersion(new Version(4, 3, 0, 0)));
 		}
 	}
 }

@@ -35,6 +35,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FiltersMergeByOrAndSurviveTheirBinaryForm()
+		{
+			CprFilterData a = new CprFilterData { CprEventLogFilter = 0x1, CprComPorts = new uint[8] };
+			a.CprComPorts[0] = 0x10;
+			CprFilterData b = new CprFilterData { CprEventLogFilter = 0x4, CprTraceFlags = 0x80000001, CprComPorts = new uint[8] };
+			b.CprComPorts[7] = 0x80000000;
+			CprFilterData merged = ClsGlobal.MergeFilterData(new CprFilter[] { new CprFilter(true, "a", a), new CprFilter(false, "b", b) });
+			Assert.Equal(0x5u, merged.CprEventLogFilter);
+			Assert.Equal(0x10u, merged.CprComPorts[0]);
+			Assert.Equal(0x80000000u, merged.CprComPorts[7]);
+			Assert.Equal(0u, ClsGlobal.MergeFilterData(null).CprEventLogFilter);
+
+			byte[] bin = new CprFilter(true, "b", b).Binary;
+			Assert.Equal(new byte[] { 1, 0, 0, 0, 4 }, new ArraySegment<byte>(bin, 0, 5));
+			CprFilter back = new CprFilter();
+			back.Binary = bin;
+			Assert.True(back.Active);
+			Assert.Equal(0x80000001u, back.Data.CprTraceFlags);
+			Assert.Equal(0x80000000u, back.Data.CprComPorts[7]);
+		}
+
+		[Fact]
 		public void ErrorTextNamesTheDriverCode()
 		{
 			Assert.Contains("'Port Not Found'", Error.GetExceptionString(CprIf.CPRCUSTOM_STATUS_PORT_NOT_FOUND));

@@ -66,6 +66,8 @@ namespace Tests
 			Process p = Process.Start(new ProcessStartInfo("/usr/bin/python3", "\"" + Path.Combine(stubs, "evolution_ftp.py") + "\" \"" + folder + "\"") { UseShellExecute = false });
 			for (int i = 0; i < 50; i++)
 			{
+				if (p.HasExited)
+					throw new Exception("FTP stand-in could not listen on 127.0.0.1:21 (another one running?)");
 				try { new TcpClient("127.0.0.1", 21).Close(); return p; }
 				catch (SocketException) { Thread.Sleep(100); }
 			}

@@ -412,9 +412,10 @@ int CprFW_IsAppNameInList(const char *app, int *in)
 }
 int CprFW_AddAppName(const uint16_t *app, const uint16_t *name)
 {
-    char a[128], nm[120]; narrow(a, sizeof a, app); narrow(nm, sizeof nm, name);
+    char a[128], nm[120]; int in; narrow(a, sizeof a, app); narrow(nm, sizeof nm, name);
+    CprFW_IsAppNameInList(a, &in);
     LOAD();
-    if (nFwApps < 64) snprintf(fwApps[nFwApps++], 256, "%s\t%s", a, nm);
+    if (!in && nFwApps < 64) snprintf(fwApps[nFwApps++], 256, "%s\t%s", a, nm);
     logCall(0, 0, "CprFW_AddAppName %s", a);
     return save();
 }
