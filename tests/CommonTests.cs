@@ -48,3 +48,48 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	[Collection("serial")]
+	public class PibMergeTests
+	{
+		private static FirmwareType Clone(FirmwareType ft)
+		{
+			FirmwareType copy = new FirmwareType(ft.ID);
+			ft.Copy(copy);
+			return copy;
+		}
+
+		[Fact]
+		public void MergeAddsNewChangesChangedAndAsksAboutComments()
+		{
+			Products products = new Products(LtxApplication.CPR, Helpers.TempDir(), "none.pibx", false, true);
+			products.GetFirmwareType("E2").Comments = "old note";
+			FirmwareTypeList incoming = new FirmwareTypeList();
+			foreach (FirmwareType ft in products.FirmwareTypes)
+				incoming.Add(Clone(ft));
+			incoming.GetFirmwareFromID("E2").Name = "Evolution Server Two Plus";
+			incoming.GetFirmwareFromID("E2").Comments = "new note";
+			incoming.GetFirmwareFromID("C4").Category = "Evolution Servers";
+			incoming.Add(new FirmwareType("Z9", "Test Nine", "CobOS Servers"));
+
+			using (FormCfgBrowse browse = new FormCfgBrowse(products, "", LtxApplication.CPR, false, false))
+			using (FormPibX pibx = new FormPibX(browse, products, products.PibInformation, products.FirmwareTypes))
+			using (Helpers.Answer("Append"))
+			{
+				object[] args = { incoming, products.PibInformation, "", "", "", "" };
+				System.Reflection.MethodInfo merge = typeof(FormPibX).GetMethod("MergePibInternal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				Assert.True((bool)merge.Invoke(pibx, args));
+				FirmwareType e2 = products.GetFirmwareType("E2");
+				Assert.Equal("Evolution Server Two Plus", e2.Name);
+				Assert.StartsWith("old note", e2.Comments);
+				Assert.EndsWith("new note", e2.Comments);
+				Assert.Equal("Test Nine", products.GetFirmwareType("Z9").Name);
+				Assert.Contains("Z9", (string)args[3]);
+				Assert.Contains("C4", (string)args[5]);
+				Assert.Equal("Evolution Servers", browse.GetTreeNode(products.GetFirmwareType("C4")).Parent.Text);
+			}
+		}
+	}
+}

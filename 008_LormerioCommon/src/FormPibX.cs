@@ -361,7 +361,7 @@ namespace Lormerio.Common
                                     movedFts = movedFts + String.Format(
                                         "  {0}  {1}\n",masterFt.ID,masterFt.Name);
                                     m_formCfgBrowse.DeleteDeviceNode(m_formCfgBrowse.GetTreeNode(masterFt),false);
-                                    TreeNode newParentTn = m_formCfgBrowse.GetFamilyNode(masterFt.Category);
+                                    TreeNode newParentTn = m_formCfgBrowse.GetFamilyNode(ft.Category);
                                     m_formCfgBrowse.AddDeviceServer(newParentTn, masterFt, false);
                                 }
                                 save = masterFt.Comments;
