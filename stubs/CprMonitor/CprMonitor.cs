@@ -9,6 +9,16 @@ static class CprMonitor
 	[STAThread]
 	static void Main()
 	{
+		// Started as "<StartupPath>\CprMonitor.exe", Mono takes the folder above as the
+		// application base; the program's libraries are found beside this file instead.
+		string dir = System.IO.Path.GetDirectoryName(typeof(CprMonitor).Assembly.Location.Replace('\\', '/'));
+		AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+			System.Reflection.Assembly.LoadFrom(System.IO.Path.Combine(dir, new System.Reflection.AssemblyName(e.Name).Name + ".dll"));
+		Run();
+	}
+
+	static void Run()
+	{
 		Form form = new Form();
 		form.Text = ClsGlobal.GetMonitorTitle();
 		Label label = new Label();
