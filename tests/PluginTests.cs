@@ -46,6 +46,9 @@ namespace Tests
 					Assert.Matches("^[ -~\r\n]+$", text);
 
 					Panel bottom = Helpers.Field<Panel>(gen, "panelBottom");
+					Stopwatch shown = Stopwatch.StartNew();
+					while (bottom.Controls.Count == 0 && shown.ElapsedMilliseconds < 10000)
+						Application.DoEvents();
 					ConnectControl cc = (ConnectControl)bottom.Controls[0];
 					Helpers.Call(cc, "btnDisconnect_Click", null, EventArgs.Empty);
 					Stopwatch sw = Stopwatch.StartNew();
