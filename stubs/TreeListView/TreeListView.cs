@@ -100,7 +100,7 @@ namespace System.Windows.Forms
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            TreeListViewItem item = FocusedItem as TreeListViewItem;
+            TreeListViewItem item = (FocusedItem ?? (base.SelectedItems.Count > 0 ? base.SelectedItems[0] : null)) as TreeListViewItem;
             if (item != null)
             {
                 if (e.KeyCode == Keys.Right || e.KeyCode == Keys.Add)
