@@ -107,8 +107,7 @@ namespace Lormerio.CprManager
 
 		public void UpdateOptions(Options options)
 		{
-			if (m_configControl.ServiceControl != null)
-				m_configControl.ServiceControl.CommitPorts();
+			m_configControl.ServiceControl.CommitPorts();
 			options.SearchTimeout = (int)m_nudSearchTimeout.Value;
 			options.ComPortsPerGroup = (int)m_nudPortsPerGroup.Value;
 			ComGroupNode.MaxPorts = options.ComPortsPerGroup;

@@ -384,6 +384,12 @@ int CprSetDeviceAndPortNames(const char *ip, const char *devName, const char *p1
 
 /* ---- firewall ---- */
 static int fwFind(uint32_t port, uint32_t proto) { for (int i = 0; i < nFwPorts; i++) if (fwPorts[i].port == port && fwPorts[i].proto == proto) return i; return -1; }
+static int appFind(const char *app)   /* entries are "name<TAB>description" */
+{
+    size_t n = strlen(app);
+    for (int i = 0; i < nFwApps; i++) if (!strncmp(fwApps[i], app, n) && fwApps[i][n] == '\t') return i;
+    return -1;
+}
 static void narrow(char *dst, size_t n, const uint16_t *w) { size_t i = 0; for (; w && w[i] && i + 1 < n; i++) dst[i] = (char)w[i]; dst[i] = 0; }
 int CprFW_IsFirewallEnabled(int *on) { *on = 1; return 0; }
 int CprFW_IsExcludePortInList(uint32_t port, uint32_t proto, int *in) { LOAD(); *in = fwFind(port, proto) >= 0; return 0; }
@@ -404,18 +410,12 @@ int CprFW_RemoveExcludePort(uint32_t port, uint32_t proto)
     logCall(0, 0, "CprFW_RemoveExcludePort %u/%u", port, proto);
     return save();
 }
-int CprFW_IsAppNameInList(const char *app, int *in)
-{
-    LOAD(); *in = 0;
-    for (int i = 0; i < nFwApps; i++) if (!strncmp(fwApps[i], app, strlen(app)) && fwApps[i][strlen(app)] == '\t') *in = 1;
-    return 0;
-}
+int CprFW_IsAppNameInList(const char *app, int *in) { LOAD(); *in = appFind(app) >= 0; return 0; }
 int CprFW_AddAppName(const uint16_t *app, const uint16_t *name)
 {
-    char a[128], nm[120]; int in; narrow(a, sizeof a, app); narrow(nm, sizeof nm, name);
-    CprFW_IsAppNameInList(a, &in);
+    char a[128], nm[120]; narrow(a, sizeof a, app); narrow(nm, sizeof nm, name);
     LOAD();
-    if (!in && nFwApps < 64) snprintf(fwApps[nFwApps++], 256, "%s\t%s", a, nm);
+    if (appFind(a) < 0 && nFwApps < 64) snprintf(fwApps[nFwApps++], 256, "%s\t%s", a, nm);
     logCall(0, 0, "CprFW_AddAppName %s", a);
     return save();
 }
