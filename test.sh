@@ -6,4 +6,5 @@ cd "$(dirname "$0")"
 dotnet build -c Release CprManager.slnx
 cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/"* bin/
 cd bin
-MONO_IOMAP=all xvfb-run -a mono xunit.console.exe Tests.dll -parallel none -noshadow
+# The Open/Close test opens a socat pty: the modem lines stand-in answers its modem line requests.
+MONO_IOMAP=all xvfb-run -a env LD_PRELOAD="$PWD/libModemLines.so" mono xunit.console.exe Tests.dll -parallel none -noshadow

@@ -35,6 +35,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ServiceCorrectedFromABadAddressKeepsItsRow()
+		{
+			ComPort port = new ComPort(5);
+			port.AddService(new Device("IP", "192.168.1.500"));
+			port.Services[0].IPAddrString = "192.168.1.51";
+			port.Services[0].IPPort = 4005;
+			Assert.Equal("192.168.1.51", port.Services[0].IPAddrString);
+			port.CheckForRemovals(new[] { new TextBox { Text = "192.168.1.51" } }, new[] { new TextBox { Text = "4005" } });
+			Assert.Equal(1, port.Services.Count);
+		}
+
+		[Fact]
 		public void FiltersMergeByOrAndSurviveTheirBinaryForm()
 		{
 			CprFilterData a = new CprFilterData { CprEventLogFilter = 0x1, CprComPorts = new uint[8] };

@@ -39,6 +39,16 @@ namespace Tests
 			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}
 
+		/// <summary>Runs the message loop until the condition holds, for at most 15 s.</summary>
+		public static void WaitUntil(Func<bool> done)
+		{
+			Stopwatch sw = Stopwatch.StartNew();
+			while (!done() && sw.ElapsedMilliseconds < 15000)
+				System.Windows.Forms.Application.DoEvents();
+			if (!done())
+				throw new TimeoutException();
+		}
+
 		/// <summary>Answers the program's message boxes: clicks the button with this text in any open form.</summary>
 		public static System.Windows.Forms.Timer Answer(string button)
 		{

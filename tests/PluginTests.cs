@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
+using Lormerio.CprLib;
 using Lormerio.CprManager;
 using Xunit;
 
@@ -65,6 +67,48 @@ namespace Tests
 			finally
 			{
 				Helpers.Call(gen, "btnListen_Click", null, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Open/Close from Plugins/ on COM 21: a socat pty linked to a local TCP listener, with the
+		/// modem lines stand-in preloaded by test.sh.</summary>
+		[Fact]
+		public void OpenCloseOpensThePortShowsItsLinesAndClosesIt()
+		{
+			Helpers.FreshDriver();
+			TcpListener device = new TcpListener(IPAddress.Loopback, 0);
+			device.Start();
+			ComPort added = new ComPort(21);
+			added.AddService(new Device("IP", "127.0.0.1", ((IPEndPoint)device.LocalEndpoint).Port));
+			new CprIfWrapper().AddPort(added);
+			Process socat = Process.Start(new ProcessStartInfo("socat", "pty,link=COM21,raw,echo=0 tcp:127.0.0.1:" + ((IPEndPoint)device.LocalEndpoint).Port) { UseShellExecute = false });
+			try
+			{
+				Helpers.WaitUntil(() => File.Exists("COM21"));
+				using (FormMain form = new FormMain())
+				{
+					ComPort port = Helpers.Field<ComPortList>(form, "m_comPorts")[0];
+					form.UpdateTestTab(port);
+					Control test = Array.Find(port.ComPortTests, t => t.ToString() == "Open/Close");
+					Label status = Helpers.Field<Label>(test, "lblPortStatus");
+					Helpers.Call(test, "btnOpenClose_Click", null, EventArgs.Empty);
+					Helpers.WaitUntil(() => status.Text == "Open");
+					Helpers.Call(test, "timer1_Tick", null, EventArgs.Empty);
+					Assert.True(Helpers.Field<Button>(test, "btnDTRLo1").Enabled);
+					foreach (string line in new[] { "rbnCTSHi1", "rbnDSRHi1", "rbnDCDHi1", "rbnDTRHi1" })
+						Assert.True(Helpers.Field<RadioButton>(test, line).Checked, line);
+					Helpers.Call(test, "btnDTRLo_Click", null, EventArgs.Empty);
+					Helpers.Call(test, "timer1_Tick", null, EventArgs.Empty);
+					Assert.True(Helpers.Field<RadioButton>(test, "rbnDTRLo1").Checked);
+					Helpers.Call(test, "btnOpenClose_Click", null, EventArgs.Empty);
+					Helpers.WaitUntil(() => status.Text == "Closed");
+				}
+			}
+			finally
+			{
+				socat.Kill();
+				File.Delete("COM21");
+				device.Stop();
 			}
 		}
 	}

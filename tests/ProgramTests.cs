@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using Lormerio.CprLib;
@@ -19,14 +18,6 @@ namespace Tests
 			foreach (int n in add)
 				dlg.CheckBoxes[n - 1].Checked = true;
 			return dlg.CheckBoxes;
-		}
-
-		private static void WaitUntil(Func<bool> done)
-		{
-			Stopwatch sw = Stopwatch.StartNew();
-			while (!done() && sw.ElapsedMilliseconds < 15000)
-				Application.DoEvents();
-			Assert.True(done());
 		}
 
 		[Fact]
@@ -58,7 +49,7 @@ namespace Tests
 				using (Helpers.Answer("Yes"))
 				{
 					Assert.True(form.SaveSettings());
-					WaitUntil(() => !form.Modified);
+					Helpers.WaitUntil(() => !form.Modified);
 				}
 				ComPortList saved = new CprIfWrapper().GetComPorts();
 				Assert.Equal(2, saved.Count);
@@ -106,6 +97,48 @@ namespace Tests
 				Assert.Single(devices.Items);
 				Assert.Equal("Lab Server", devices.Items[0].SubItems[7].Text);
 				Assert.Equal(3, devices.Items[0].Items.Count);    // the further TCP ports of a 4 port type
+			}
+		}
+
+		[Fact]
+		public void ResetToDefaultsKeepsANewPortNewSoSaveCreatesIt()
+		{
+			Helpers.FreshDriver();
+			using (FormMain form = new FormMain())
+			{
+				form.Show();
+				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 7) });
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 7 (New)", false);
+				ComPort port = form.ConfigControl.ComPort;
+				Helpers.Call(form.ConfigControl, "btnResetToDefaults_Click", null, EventArgs.Empty);
+				Assert.True(port.IsNew);
+				Assert.Equal(CprPortStatusEnum.Closed, port.ComStatus);
+				ServiceControl services = form.ConfigControl.ServiceControl;
+				services.IPAddresses[0].Text = "127.0.0.1";
+				services.IPPorts[0].Text = "10007";
+				services.CommitPorts();
+				using (Helpers.Answer("Yes"))
+				{
+					Assert.True(form.SaveSettings());
+					Helpers.WaitUntil(() => !form.Modified);
+				}
+				Assert.Equal("127.0.0.1", new CprIfWrapper().GetComPorts()[0].Services[0].IPAddrString);
+			}
+		}
+
+		[Fact]
+		public void ReleaseFreesAnOrphanPortOfferedByTheComPortMenu()
+		{
+			string dir = Helpers.FreshDriver();
+			File.WriteAllText(Path.Combine(dir, "state"), "port 14 0 0 0\n");
+			using (FormMain form = new FormMain())
+			{
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode(Helpers.Field<ComPortList>(form, "m_comPorts")[0].ToString(), false);
+				Helpers.Call(form, "comPortToolStripMenuItem_DropDownOpened", null, EventArgs.Empty);
+				Assert.True(Helpers.Field<ToolStripMenuItem>(form, "releasePortToolStripMenuItem").Enabled);
+				Helpers.Call(form, "releasePortToolStripMenuItem_Click_1", null, EventArgs.Empty);
+				Assert.Empty(Helpers.Field<ComPortList>(form, "m_comPorts"));
+				Assert.DoesNotContain("port 14", File.ReadAllText(Path.Combine(dir, "state")));
 			}
 		}
 	}

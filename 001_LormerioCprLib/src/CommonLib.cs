@@ -703,12 +703,13 @@ namespace Lormerio.CprLib
                     ipAddrStr = "0.0.0.0";
                 }
                 m_ipAddress = System.Net.IPAddress.Parse(ipAddrStr);
+                m_hostMacName = "";
             }
             catch
             {
                 // Any string that is not an IP address, such as a host name or MAC text, is kept
                 // in m_hostMacName and m_ipAddress is left unchanged. A later successful parse
-                // does not clear m_hostMacName, so IPAddrString keeps returning the earlier name.
+                // clears m_hostMacName.
                 m_hostMacName = ipAddrStr;
             }
         }

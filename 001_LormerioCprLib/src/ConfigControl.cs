@@ -615,9 +615,9 @@ namespace Lormerio.CprLib
 
 		/// <summary>
 		/// Modified is forced true so the host sees a change to reset, and the old value comes back
-		/// if the host declines. PortNumber is read before the default values are copied and
-		/// written back after, so the port keeps its own number. This needs a populated port and a
-		/// DefaultComPort.
+		/// if the host declines. PortNumber, IsNew and PortStatus are read before the default values
+		/// are copied and written back after, so the port keeps its own number, whether it is new, and
+		/// its status. This needs a populated port and a DefaultComPort.
 		/// </summary>
 		private void btnResetToDefaults_Click(object sender, System.EventArgs e)
 		{
@@ -628,6 +628,8 @@ namespace Lormerio.CprLib
 			{
 				this.ServiceControl.TurnOffToolTip();
 				int portNumber = m_comPort.PortNumber;
+				bool isNew = m_comPort.IsNew;
+				CprPortStatus portStatus = m_comPort.PortStatus;
 
 				grpConfig.ForeColor = groupForeColor;
 				serviceControl.SetModColor(groupForeColor);
@@ -635,6 +637,8 @@ namespace Lormerio.CprLib
 
 				m_defaultComPort.Copy(m_comPort);
 				m_comPort.PortNumber = portNumber;
+				m_comPort.IsNew      = isNew;
+				m_comPort.PortStatus = portStatus;
 				m_comPort.Modified   = true;
 
 				PopulateConfig(m_comPort, null, m_devProps);

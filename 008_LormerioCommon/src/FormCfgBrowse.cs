@@ -142,9 +142,15 @@ namespace Lormerio.Common
                 m_products.FirmwareTypes.Remove((FirmwareType)tn.Tag);
         }
 
+        /// <summary>
+        /// Marks a type as edited; its node shows the type as it now stands.
+        /// </summary>
         public void StartEditMode(FirmwareType ft)
         {
             ft.Editing = true;
+            TreeNode tn = GetTreeNode(ft);
+            if (tn != null)
+                tn.Text = ft.ID + "  " + ft.Name;
             pnlConfig.ForeColor = m_editColor;
             ButtonUpdate(true);
         }

@@ -353,9 +353,8 @@ namespace Lormerio.Common
                             {
                                 modifiedFts = modifiedFts + String.Format(
                                     "  {0}  {1}:\n{2}",masterFt.ID,masterFt.Name , masterFt.GetModStr(ft));
-                                // A category change moves the tree node before Copy. The new
-                                // parent is looked up from masterFt.Category, which still holds
-                                // the old category.
+                                // A category change moves the tree node before Copy, under the
+                                // family of the incoming category.
                                 if (ft.Category != masterFt.Category)
                                 {
                                     movedFts = movedFts + String.Format(

@@ -5,6 +5,8 @@
  * CprIfWrapper, with the same marshalled structs:
  *  - ports, firewall list, default port info and statuses are kept in one state file
  *    ($CPRIF_STATE, default ~/.cprif-state), so what one run saves the next run reads;
+ *  - a port held without settings (a "port N 0 0 0" line in the state file) is an orphan: it counts
+ *    in the port usage but not in the CPR map, has empty device properties, and CprReleasePort frees it;
  *  - the machine's other serial ports are the COMn links in the working directory (the socat ptys);
  *  - the network of device servers is the text file $CPRIF_DEVICES (default ~/.cprif-devices),
  *    one device a line: id|ip|mac|device name|port 1 name|port 2 name|tcp port 1|tcp port 2;
@@ -149,7 +151,7 @@ int CprGetPortMap(CprPortMap *map)
 {
     int k = 0; LOAD();
     memset(map, 0, sizeof *map);
-    for (int n = 1; n <= MAX_PORTS && k < 257; n++) if (ports[n].used) {
+    for (int n = 1; n <= MAX_PORTS && k < 257; n++) if (ports[n].used && ports[n].hasInfo) {   /* an orphan is not mapped */
         memcpy(map->PortArray + 20 * k, &n, 4);
         k++;
     }
@@ -237,7 +239,14 @@ int GetDeviceProps(int port, CprDeviceProps *props)
 {
     char buf[64];
     LOAD(); memset(props, 0, sizeof *props);
-    if (!validPort(port) || !ports[port].used || !ports[port].hasInfo) return ST_PORT_NOT_FOUND;
+    snprintf(buf, sizeof buf, "COM%d", port);
+    if (validPort(port) && !ports[port].used && access(buf, F_OK) == 0) {   /* another serial port */
+        snprintf(buf, sizeof buf, "Serial Port (COM%d)", port); wput(props->friendlyName, 100, buf);
+        wput(props->deviceName, 100, "\\Device\\Serial"); wput(props->service, 100, "Serial");
+        return 0;
+    }
+    if (!validPort(port) || !ports[port].used) return ST_PORT_NOT_FOUND;
+    if (!ports[port].hasInfo) return 0;                                     /* an orphan has no device */
     snprintf(buf, sizeof buf, "Secure Com Port (COM%d)", port); wput(props->friendlyName, 100, buf);
     snprintf(buf, sizeof buf, "\\Device\\sCpr%d", port); wput(props->deviceName, 100, buf);
     wput(props->service, 100, "sCpr");
