@@ -133,7 +133,8 @@ namespace Tests
 			File.WriteAllText(Path.Combine(dir, "state"), "port 14 0 0 0\n");
 			using (FormMain form = new FormMain())
 			{
-				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode(Helpers.Field<ComPortList>(form, "m_comPorts")[0].ToString(), false);
+				Helpers.Call(form, "tsbShowComPorts_Click", null, EventArgs.Empty);
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 14 (Inaccessible)", false);
 				Helpers.Call(form, "comPortToolStripMenuItem_DropDownOpened", null, EventArgs.Empty);
 				Assert.True(Helpers.Field<ToolStripMenuItem>(form, "releasePortToolStripMenuItem").Enabled);
 				Helpers.Call(form, "releasePortToolStripMenuItem_Click_1", null, EventArgs.Empty);
