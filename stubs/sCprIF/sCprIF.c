@@ -142,6 +142,7 @@ static void markChanged(int n)
     pthread_mutex_unlock(&mtx);
 }
 static int validPort(int n) { return n > 0 && n <= MAX_PORTS; }
+static int serialPortFile(int n) { char name[16]; snprintf(name, sizeof name, "COM%d", n); return access(name, F_OK) == 0; }
 static void wput(uint16_t *dst, size_t n, const char *src) { size_t i = 0; for (; i + 1 < n && src[i]; i++) dst[i] = (uint8_t)src[i]; dst[i] = 0; }
 
 /* ---- ports ---- */
@@ -166,10 +167,8 @@ int CprGetPortUsage(uint8_t *buffer, int size, int *reported)
     if (!buffer || size <= 0) return 0;
     LOAD();
     memset(buffer, 0, size);
-    for (int n = 1; n <= MAX_PORTS && n <= size; n++) {
-        char name[16]; snprintf(name, sizeof name, "COM%d", n);
-        if (ports[n].used || access(name, F_OK) == 0) buffer[n - 1] = 1;
-    }
+    for (int n = 1; n <= MAX_PORTS && n <= size; n++)
+        if (ports[n].used || serialPortFile(n)) buffer[n - 1] = 1;
     return 0;
 }
 
@@ -239,8 +238,7 @@ int GetDeviceProps(int port, CprDeviceProps *props)
 {
     char buf[64];
     LOAD(); memset(props, 0, sizeof *props);
-    snprintf(buf, sizeof buf, "COM%d", port);
-    if (validPort(port) && !ports[port].used && access(buf, F_OK) == 0) {   /* another serial port */
+    if (validPort(port) && !ports[port].used && serialPortFile(port)) {   /* another serial port */
         snprintf(buf, sizeof buf, "Serial Port (COM%d)", port); wput(props->friendlyName, 100, buf);
         wput(props->deviceName, 100, "\\Device\\Serial"); wput(props->service, 100, "Serial");
         return 0;
