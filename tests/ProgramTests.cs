@@ -127,6 +127,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ResetToDefaultsOfASavedPortMarksTheFormModifiedAndSaveWritesTheDefaults()
+		{
+			Helpers.FreshDriver();
+			ComPort saved = new ComPort(4);
+			saved.AddService(new Device("IP", "127.0.0.1", 10006));
+			saved.KeepAliveOnOff = true;
+			new CprIfWrapper().AddPort(saved);
+			using (FormMain form = new FormMain())
+			{
+				form.Show();
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 4", false);
+				Helpers.Call(form.ConfigControl, "btnResetToDefaults_Click", null, EventArgs.Empty);
+				Assert.True(form.Modified);
+				using (Helpers.Answer("Yes"))
+				{
+					Assert.True(form.SaveSettings());
+					Helpers.WaitUntil(() => !form.Modified);
+				}
+				Assert.False(new CprIfWrapper().GetComPorts()[0].KeepAliveOnOff);
+			}
+		}
+
+		[Fact]
 		public void ReleaseFreesAnOrphanPortOfferedByTheComPortMenu()
 		{
 			string dir = Helpers.FreshDriver();

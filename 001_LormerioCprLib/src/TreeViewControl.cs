@@ -124,7 +124,7 @@ namespace Lormerio.CprLib
 		}
 
 		/// <summary>
-		/// The group node (isGroup) or the port node whose text is nodeText, or null.
+		/// The group node (isGroup) or the port node whose text, or whose port's name, is nodeText, or null.
 		/// </summary>
 		public TreeNode FindComTreeNode(string nodeText, bool isGroup)
 		{
@@ -138,7 +138,7 @@ namespace Lormerio.CprLib
 				}
 				foreach (TreeNode portTn in groupTn.Nodes)
 				{
-					if (portTn.Text == nodeText)
+					if (portTn.Text == nodeText || ((ComPortNode)portTn.Tag).ComPort.ToString() == nodeText)
 						return portTn;
 				}
 			}

@@ -88,6 +88,13 @@ static const char *path(const char *env, const char *name, char *buf)
     snprintf(buf, 512, "%s/%s", getenv("HOME") ? getenv("HOME") : ".", name);
     return buf;
 }
+/* The driver takes Windows file names: each backslash becomes a slash. */
+static FILE *openWinPath(const char *file, const char *mode)
+{
+    char buf[1024]; snprintf(buf, sizeof buf, "%s", file);
+    for (char *c = buf; *c; c++) if (*c == '\\') *c = '/';
+    return fopen(buf, mode);
+}
 static void hexOut(FILE *f, const void *p, size_t n) { for (size_t i = 0; i < n; i++) fprintf(f, "%02x", ((const uint8_t *)p)[i]); }
 static int hexIn(const char *s, void *p, size_t n)
 {
@@ -307,7 +314,7 @@ int CprDisconnectNetwork(int port) { return setStatus(port, -1, 0, "CprDisconnec
 /* ---- .cpc files ---- */
 int CprExportComPortConfigFile(const char *file, const CprPortInfo *infos, uint32_t count)
 {
-    FILE *f = fopen(file, "w");
+    FILE *f = openWinPath(file, "w");
     if (!f) { logCall(0, ST_FILE_OPEN, "Export %s: cannot open", file); return ST_FILE_OPEN; }
     fprintf(f, "CPC 1 %u\n", count);
     for (uint32_t i = 0; i < count; i++) { hexOut(f, &infos[i], sizeof(CprPortInfo)); fputc('\n', f); }
@@ -318,7 +325,7 @@ int CprExportComPortConfigFile(const char *file, const CprPortInfo *infos, uint3
 
 int CprImportComPortConfigFile(const char *file, CprPortInfo **out, uint32_t *count)
 {
-    FILE *f = fopen(file, "r"); char line[4096]; unsigned n = 0;
+    FILE *f = openWinPath(file, "r"); char line[4096]; unsigned n = 0;
     if (!f) return ST_FILE_OPEN;
     if (!fgets(line, sizeof line, f) || sscanf(line, "CPC 1 %u", &n) != 1 || n > MAX_PORTS) { fclose(f); return ST_FILE_INVALID; }
     CprPortInfo *a = calloc(n ? n : 1, sizeof(CprPortInfo));
