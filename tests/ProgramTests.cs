@@ -20,6 +20,16 @@ namespace Tests
 			return dlg.CheckBoxes;
 		}
 
+		/// <summary>Save, answering Yes to its question, and wait for the save worker to finish.</summary>
+		private static void Save(FormMain form)
+		{
+			using (Helpers.Answer("Yes"))
+			{
+				Assert.True(form.SaveSettings());
+				Helpers.WaitUntil(() => !form.Modified);
+			}
+		}
+
 		[Fact]
 		public void StartListsDriverPortsInTheTree()
 		{
@@ -46,11 +56,7 @@ namespace Tests
 				Assert.NotNull(form.treeViewControl1.FindComTreeNode("Com 5 (New)", false));
 				Assert.Empty(new CprIfWrapper().GetComPorts());
 
-				using (Helpers.Answer("Yes"))
-				{
-					Assert.True(form.SaveSettings());
-					Helpers.WaitUntil(() => !form.Modified);
-				}
+				Save(form);
 				ComPortList saved = new CprIfWrapper().GetComPorts();
 				Assert.Equal(2, saved.Count);
 				Assert.True(saved[0].IsCprComPort);
@@ -117,11 +123,7 @@ namespace Tests
 				services.IPAddresses[0].Text = "127.0.0.1";
 				services.IPPorts[0].Text = "10007";
 				services.CommitPorts();
-				using (Helpers.Answer("Yes"))
-				{
-					Assert.True(form.SaveSettings());
-					Helpers.WaitUntil(() => !form.Modified);
-				}
+				Save(form);
 				Assert.Equal("127.0.0.1", new CprIfWrapper().GetComPorts()[0].Services[0].IPAddrString);
 			}
 		}
@@ -140,11 +142,7 @@ namespace Tests
 				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 4", false);
 				Helpers.Call(form.ConfigControl, "btnResetToDefaults_Click", null, EventArgs.Empty);
 				Assert.True(form.Modified);
-				using (Helpers.Answer("Yes"))
-				{
-					Assert.True(form.SaveSettings());
-					Helpers.WaitUntil(() => !form.Modified);
-				}
+				Save(form);
 				Assert.False(new CprIfWrapper().GetComPorts()[0].KeepAliveOnOff);
 			}
 		}
