@@ -17,10 +17,13 @@ namespace Tests
 			Assert.Equal(4, products.GetFirmwareType("C4").NumberOfPorts);
 
 			string file = Path.Combine(dir, "saved.pibx");
-			File.WriteAllText(file, "");
-			products.SaveFirmwareTypeList(file, products.FirmwareTypes, products.PibInformation);
 			string duplicates = "";
-			FirmwareTypeList back = Products.ReadFirmwareTypeList(file, new PibInfo(LtxApplication.CPR), ref duplicates);
+			FirmwareTypeList back;
+			using (Helpers.Answer("OK"))
+			{
+				products.SaveFirmwareTypeList(file, products.FirmwareTypes, products.PibInformation);
+				back = Products.ReadFirmwareTypeList(file, new PibInfo(LtxApplication.CPR), ref duplicates);
+			}
 			Assert.Equal(products.FirmwareTypes.Count, back.Count);
 			FirmwareType e2 = back.GetFirmwareFromID("E2");
 			Assert.Equal(products.GetFirmwareType("E2").Name, e2.Name);
@@ -37,6 +40,12 @@ namespace Tests
 			Products products = new Products(LtxApplication.CPR, dir, "Lormerio.pibx", false, false);
 			Assert.Equal("CobOS", products.GetFirmwareType("C1").OperatingSystem);
 			Assert.Equal(1, products.GetFirmwareType("C1").NumberOfPorts);
+
+			// Without the installer's machine stamp, the user's own catalogue is kept.
+			products = new Products(LtxApplication.CPR, dir + "/", "Lormerio.pibx", false, false);
+			File.WriteAllText(Path.Combine(dir, "Lormerio.pibx"), "edited");
+			Assert.False(products.CopyPibx(@"Software\Lormerio\Tests"));
+			Assert.Equal("edited", File.ReadAllText(Path.Combine(dir, "Lormerio.pibx")));
 		}
 
 		[Fact]

@@ -30,6 +30,7 @@ namespace Tests
 			port.ListenMode = 2;
 			copy.PortInfo = port.PortInfo;
 			Assert.Equal(2, copy.ListenMode);
+			Assert.Equal(2, copy.NumServices);
 			Assert.Equal("0.0.0.0", copy.Services[1].IPAddrString);
 			Assert.Equal(10002, copy.Services[1].IPPort);
 		}
@@ -44,6 +45,11 @@ namespace Tests
 			Assert.Equal("192.168.1.51", port.Services[0].IPAddrString);
 			port.CheckForRemovals(new[] { new TextBox { Text = "192.168.1.51" } }, new[] { new TextBox { Text = "4005" } });
 			Assert.Equal(1, port.Services.Count);
+
+			// A service given by host name keeps it in the port's copy.
+			ComPort named = new ComPort(6);
+			named.AddService(new Device("IP", "server.local", 10001));
+			Assert.Equal("server.local", named.Copy(new ComPort(6)).Services[0].IPAddrString);
 		}
 
 		[Fact]
@@ -66,6 +72,21 @@ namespace Tests
 			Assert.True(back.Active);
 			Assert.Equal(0x80000001u, back.Data.CprTraceFlags);
 			Assert.Equal(0x80000000u, back.Data.CprComPorts[7]);
+
+			// A value under Filters that is not a filter record is reported, and no filter is active.
+			using (Microsoft.Win32.RegistryKey filters = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Lormerio\CPR\Filters"))
+			{
+				filters.SetValue("not a filter", "text");
+				try
+				{
+					using (Helpers.Answer("Done"))
+						Assert.Null(ClsGlobal.GetActiveFilters());
+				}
+				finally
+				{
+					filters.DeleteValue("not a filter");
+				}
+			}
 		}
 
 		[Fact]

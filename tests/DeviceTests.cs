@@ -44,6 +44,21 @@ namespace Tests
 					ftp.Kill();
 				}
 			}
+
+			// With no password prompt subscribed, a failed login is thrown instead of retried.
+			System.Reflection.FieldInfo prompt = typeof(EvolutionPorts).GetField("promptPasswordEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			object handlers = prompt.GetValue(null);
+			prompt.SetValue(null, null);
+			try
+			{
+				DevicePort none = new DevicePort(2);
+				System.Threading.Tasks.Task query = System.Threading.Tasks.Task.Run(() => EvolutionPorts.GetEvolutionPorts(Evolution(), ref none, new Options()));
+				Assert.Throws<AggregateException>(() => query.Wait(15000));
+			}
+			finally
+			{
+				prompt.SetValue(null, handlers);
+			}
 		}
 	}
 }

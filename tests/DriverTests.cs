@@ -54,6 +54,7 @@ namespace Tests
 			port.ConnectionTimeout = 42;
 			cprIf.ModifyPort(port);
 			Assert.Equal(42, Find(cprIf.GetComPorts(), 6).ConnectionTimeout);
+			Assert.Throws<ApplicationException>(() => cprIf.AddPort(6, port.PortInfo));
 			cprIf.RemovePort(port);
 			Assert.Null(Find(cprIf.GetComPorts(), 6));
 			ApplicationException e = Assert.Throws<ApplicationException>(() => cprIf.RemovePort(new ComPort(7)));

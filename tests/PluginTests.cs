@@ -63,6 +63,12 @@ namespace Tests
 					}
 					Assert.Equal(0, last);
 				}
+
+				// Stop, then Listen again at once, while the discovery worker still holds its UDP port.
+				Helpers.Call(gen, "btnListen_Click", null, EventArgs.Empty);
+				using (Helpers.Answer("OK"))
+					Helpers.Call(gen, "btnListen_Click", null, EventArgs.Empty);
+				Assert.Equal("Stop", Helpers.Field<Button>(gen, "btnListen").Text);
 			}
 			finally
 			{
@@ -101,6 +107,7 @@ namespace Tests
 					Helpers.Call(test, "timer1_Tick", null, EventArgs.Empty);
 					Assert.True(Helpers.Field<RadioButton>(test, "rbnDTRLo1").Checked);
 					Helpers.Call(test, "btnOpenClose_Click", null, EventArgs.Empty);
+					Helpers.Call(test, "btnOpenClose_Click", null, EventArgs.Empty);   // a second Close while the first runs
 					Helpers.WaitUntil(() => status.Text == "Closed");
 				}
 			}

@@ -78,12 +78,19 @@ namespace Tests
 			Helpers.FreshDriver();
 			using (FormMain form = new FormMain())
 			{
+				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 5) });
 				Assert.True((bool)Helpers.Call(form, "openComPortConfig", file));
 				ComPortList ports = Helpers.Field<ComPortList>(form, "m_comPorts");
 				Assert.Equal(8, ports[0].PortNumber);
 				Assert.Equal("192.0.2.8", ports[0].Services[0].IPAddrString);
 				Assert.True(ports[0].IsNew || ports[0].Modified);
 				Assert.Empty(new CprIfWrapper().GetComPorts());
+
+				// Cancel All Edits drops the new ports, the added Com 5 that the file marked for removal too.
+				Assert.True(ports[1].NeedsRemoving);
+				using (Helpers.Answer("Yes"))
+					Helpers.Call(form, "cancelAllEditsToolStripMenuItem1_Click", null, EventArgs.Empty);
+				Assert.Empty(ports);
 			}
 		}
 
@@ -129,6 +136,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ServiceRowsCloseUpTheGapsAboveThem()
+		{
+			Helpers.FreshDriver();
+			using (FormMain form = new FormMain())
+			{
+				form.Show();
+				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 7) });
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 7 (New)", false);
+				ServiceControl services = form.ConfigControl.ServiceControl;
+				for (int i = 0; i < 4; i++)
+				{
+					services.IPAddresses[i].Text = "10.0.0." + (i + 1);
+					services.IPPorts[i].Text = (i + 1).ToString();
+					services.CommitPorts();
+				}
+				// Rows 1 and 2 emptied, then one box's check (as on leaving it) closes up the list.
+				for (int i = 0; i < 2; i++)
+					services.IPAddresses[i].Text = services.IPPorts[i].Text = "";
+				services.CheckServicePort(services.IPPorts[3], true);
+				Assert.Equal("10.0.0.3", services.IPAddresses[0].Text);
+				Assert.Equal("10.0.0.4", services.IPAddresses[1].Text);
+				Assert.Equal("", services.IPAddresses[2].Text);
+			}
+		}
+
+		[Fact]
 		public void ResetToDefaultsOfASavedPortMarksTheFormModifiedAndSaveWritesTheDefaults()
 		{
 			Helpers.FreshDriver();
@@ -144,6 +177,53 @@ namespace Tests
 				Assert.True(form.Modified);
 				Save(form);
 				Assert.False(new CprIfWrapper().GetComPorts()[0].KeepAliveOnOff);
+			}
+		}
+
+		/// <summary>Saves Com 4 with these settings and sets its COM and network status in the driver stand-in.</summary>
+		private static void SavedPort(ComPort port, int comStatus, int netStatus)
+		{
+			string dir = Helpers.FreshDriver();
+			new CprIfWrapper().AddPort(port);
+			string state = Path.Combine(dir, "state");
+			File.WriteAllText(state, File.ReadAllText(state).Replace("port 4 1 0 0 ", "port 4 1 " + comStatus + " " + netStatus + " "));
+		}
+
+		[Fact]
+		public void StatusPollingResumesAfterASaveCancelledForAnOpenPortAndAfterAnEmptyStatusRun()
+		{
+			SavedPort(new ComPort(4), (int)CprPortStatusEnum.Open, 0);
+			using (FormMain form = new FormMain())
+			{
+				FormComPorts dlg = new FormComPorts(Helpers.Field<ComPortList>(form, "m_comPorts"));
+				dlg.CheckBoxes[3].Checked = false;
+				Helpers.Call(form, "UpdateComPortTree", new object[] { dlg.CheckBoxes });
+				using (Helpers.Answer("Yes"))
+				using (Helpers.Answer("OK"))
+					Assert.False(form.SaveSettings());
+				Assert.True(Helpers.Field<Timer>(form, "timer_Status").Enabled);
+				Assert.False(Helpers.Field<bool>(form, "m_quitComStatus"));
+
+				// A status run that quit before its call leaves no result.
+				Helpers.Call(form, "bgWrkr_Status_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+			}
+		}
+
+		[Fact]
+		public void CloseItemDisconnectsAClosedNoNetClosePortStillConnected()
+		{
+			ComPort port = new ComPort(4);
+			port.NoNetClose = true;
+			SavedPort(port, 0, (int)CprNetworkStatusEnum.Connected);
+			using (FormMain form = new FormMain())
+			{
+				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 4", false);
+				Helpers.Call(form, "comPortToolStripMenuItem_DropDownOpened", null, EventArgs.Empty);
+				ToolStripMenuItem close = Helpers.Field<ToolStripMenuItem>(form, "closeComPortToolStripMenuItem");
+				Assert.True(close.Enabled);
+				using (Helpers.Answer("Yes"))
+					Helpers.Call(form, "closeComPortToolStripMenuItem_Click", null, EventArgs.Empty);
+				Assert.Equal(CprNetworkStatusEnum.Disconnected, new CprIfWrapper()._GetPortStatus(4).networkStatus);
 			}
 		}
 

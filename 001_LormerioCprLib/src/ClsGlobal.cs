@@ -93,8 +93,8 @@ namespace Lormerio.CprLib
         {
             try
             {
-                FormError fe = new FormError(title, message, details);
-                fe.ShowDialog();
+                using (FormError fe = new FormError(title, message, details))
+                    fe.ShowDialog();
             }
             catch
             {
@@ -112,8 +112,8 @@ namespace Lormerio.CprLib
 
                 details += ex.ToString();
 
-                FormError fe = new FormError(title, ex.Message, details);
-                fe.ShowDialog();
+                using (FormError fe = new FormError(title, ex.Message, details))
+                    fe.ShowDialog();
             }
             catch
             {
@@ -130,8 +130,8 @@ namespace Lormerio.CprLib
 
                 details += ex.ToString();
 
-                FormError fe = new FormError("ERROR", ex.Message, details);
-                fe.ShowDialog();
+                using (FormError fe = new FormError("ERROR", ex.Message, details))
+                    fe.ShowDialog();
             }
             catch
             {
@@ -260,15 +260,18 @@ namespace Lormerio.CprLib
         /// <returns>array of active CprFilters</returns>
         public static CprFilter[] GetActiveFilters()
         {
-            // GetFilters can return null, and all.Length would then throw.
+            // GetFilters returns null when the registry read fails, and leaves empty slots after
+            // a value it could not read; both count as no active filter.
             CprFilter[] all = ClsGlobal.GetFilters();
             CprFilter[] active = null;
+            if (all == null)
+                return null;
 
             int count = 0;
             // The first pass counts active filters, so the result array gets an exact size.
             for (int i = 0; i < all.Length; i++)
             {
-                if (all[i].Active)
+                if (all[i] != null && all[i].Active)
                 {
                     count++;
                 }
@@ -281,7 +284,7 @@ namespace Lormerio.CprLib
                 count = 0;
                 for (int i = 0; i < all.Length; i++)
                 {
-                    if (all[i].Active)
+                    if (all[i] != null && all[i].Active)
                     {
                         active[count++] = all[i];
                     }

@@ -172,6 +172,9 @@ namespace Lormerio.CprLib {
 					for (int i = 0; i < 11; i++) {
 						item.SubItems.Add("");
 					}
+					if (!comPort.IsCprComPort) {
+						item.ForeColor = ComPort.InaccessibleColor;
+					}
 				}
 			} catch { }
 

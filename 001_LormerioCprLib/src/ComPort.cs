@@ -544,6 +544,7 @@ namespace Lormerio.CprLib
                 this.TransmitEmpty = portInfo.TransmitEmpty;
                 this.ListenMode = portInfo.ListenMode;
                 this.Services.Clear();
+                m_numServices = 0;
                 // This is the size of the address field only: the record size minus the 4-byte
                 // enabled flag and the 4-byte port.
                 int serviceSize = Marshal.SizeOf(typeof(CprService)) - 8;
@@ -1450,17 +1451,16 @@ namespace Lormerio.CprLib
                             // make sure that the entries are also unique
                             for (; k < usedAddrPorts; k++)
                             {
-                                // If a row's address and port text has already been claimed, the
-                                // loops stop and the service is still kept.
+                                // A row whose address and port text has already been claimed
+                                // does not keep this service; the next rows are looked at.
                                 if (usedAddrs[k] == txtAddrs[m].Text && usedPorts[k] == txtPorts[m].Text)
                                 {
-                                    match[i] = true;
                                     break;
                                 }
                             }
                             if (k != usedAddrPorts)
                             {
-                                break;
+                                continue;
                             }
                             // The first claim of a row records its address and port text.
                             usedAddrs[usedAddrPorts] = txtAddrs[m].Text;

@@ -682,10 +682,10 @@ namespace Lormerio.CprLib
         ///<summary>Creates a copy of Device type</summary>
         public Device(Device device)
         {
-            // Only type, address, port and hardware address are carried over; the hardware address
-            // array is shared, not cloned. Credentials, firmware type, host name, flags and IsNew
-            // start fresh, and the interface address is looked up again on this machine.
-            m_hostMacName = "";
+            // Only type, address or host name, port and hardware address are carried over; the
+            // hardware address array is shared, not cloned. Credentials, firmware type, flags and
+            // IsNew start fresh, and the interface address is looked up again on this machine.
+            m_hostMacName = device.m_hostMacName;
             m_type = device.m_type;
             m_ipAddress = device.m_ipAddress;
             m_ipPort = device.m_ipPort;

@@ -180,6 +180,7 @@ namespace Lormerio.CprLib
 				Populated = false;
 				bool noCpr = (devProps.friendlyName == null);
 				m_listenPortSaved = false;
+				m_keyBytesSaved = false;
 
 				m_comPort = comPort;
 			
@@ -353,12 +354,13 @@ namespace Lormerio.CprLib
 							if(comPort.Aes)
 							{
 								MessageBox.Show("This version does not support AES and RFC2217 to be enabled\nat the same time.  When the device server firmware supports\nAES and RFC2217 to both be enabled, then a new version of CPR\nwill become available from Lormerio");
-								// Populated is raised only around these two assignments so the AES
-								// handler runs and writes through to the port. Setting the box
-								// true and then false ensures the final change to false fires even
-								// when the box was already clear.
-								Populated = true;
+								// The box is set with this port's key while Populated is false, then
+								// Populated is raised only around the change to false, so just the
+								// AES handler's uncheck runs and writes through to the port, and
+								// RFC2217 stays on. Checking AES again brings this port's key back.
+								txtKeyBytes.Text = comPort.AesKeyString;
 								chkAES.Checked = true;
+								Populated = true;
 								chkAES.Checked = false;
 								Populated = false;
 							}
@@ -921,6 +923,7 @@ namespace Lormerio.CprLib
 					txtTcpPort.Text = txtTcpPort.Text.Substring(0, txtTcpPort.SelectionStart) +
 						txtTcpPort.Text.Substring(txtTcpPort.SelectionStart + txtTcpPort.SelectionLength);
 					txtTcpPort.SelectionStart = saveSelectionStart;
+					e.Handled = true;
 				}
 			}
 			else
@@ -1251,6 +1254,7 @@ namespace Lormerio.CprLib
 					txtKeyBytes.Text = txtKeyBytes.Text.Substring(0, txtKeyBytes.SelectionStart) +
 						txtKeyBytes.Text.Substring(txtKeyBytes.SelectionStart + txtKeyBytes.SelectionLength);
 					txtKeyBytes.SelectionStart = saveSelectionStart;
+					e.Handled = true;
 				}
 			}
 			else

@@ -33,6 +33,7 @@ namespace Lormerio.CprLib
 			m_active = cf.Active;
 			m_name = cf.Name;
 			m_data = cf.Data;
+			m_data.CprComPorts = (uint[])cf.Data.CprComPorts.Clone();
 		}
 
 		public string Name

@@ -259,23 +259,23 @@ namespace Lormerio.CprLib
 
 
 		// Get Device Strings from Device Manager
-		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 		private static extern int ComDBOpen(ref int PHComDB);
 
-		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 		private static extern int ComDBClose(int HComDB);
 
-		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("MSPORTS",CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 		private static extern int ComDBGetCurrentPortUsage(int HComDB, IntPtr Buffer, int BufferSize, UInt32 ReportType,ref int MaxPortsReported );
 
 		
-		[DllImport("KERNEL32",CharSet=CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("KERNEL32",CharSet=CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 		private static extern bool QueryPerformanceFrequency(ref UInt64 lpFrequency);
 		
 
 		// These functions permit you to get the text description of the 
 		// error code returned by the FormatMessage function.
-		[DllImport("KERNEL32",CharSet=CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("KERNEL32",CharSet=CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 		private static extern int FormatMessage(
 			int dwFlags,
 			int lpSource,
@@ -476,7 +476,7 @@ namespace Lormerio.CprLib
 
 		public CprEventLog _GetNextEventLog()
 		{
-			IntPtr		elPtr	= Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(IntPtr)));
+			IntPtr		elPtr	= IntPtr.Zero;
 			CprEventLog	circEventLog;
 			int			result;
 			
@@ -759,8 +759,14 @@ namespace Lormerio.CprLib
 			IntPtr ptr3 = Marshal.StringToCoTaskMemAnsi(port1Name);
 			IntPtr ptr4 = Marshal.StringToCoTaskMemAnsi(port2Name);
 
-			// 500 is the timeout argument passed to the library.
-			return CprSetDeviceAndPortNames(ptr1, ptr2, ptr3, ptr4, 500);
+			// 500 is the timeout argument passed to the library. The copies are freed once it
+			// returns.
+			int status = CprSetDeviceAndPortNames(ptr1, ptr2, ptr3, ptr4, 500);
+			Marshal.FreeCoTaskMem(ptr1);
+			Marshal.FreeCoTaskMem(ptr2);
+			Marshal.FreeCoTaskMem(ptr3);
+			Marshal.FreeCoTaskMem(ptr4);
+			return status;
 		}
 
 		public int _FlushEventLogQueue()
@@ -888,7 +894,10 @@ namespace Lormerio.CprLib
 				}
 			}
 			else if (status != -5)
+			{
+				Marshal.FreeCoTaskMem(devPtr);
 				throw new ApplicationException(Error.GetExceptionString(status));
+			}
 
 			Marshal.FreeCoTaskMem(devPtr);
 			return devInfos;
@@ -909,8 +918,8 @@ namespace Lormerio.CprLib
 				status = CprSetPortInfo(ref portInfo);
 
 				// -13 means the registry write succeeded but the driver could not be reached. It
-				// is downgraded to success after warning the user. This overload never throws on
-				// other failures.
+				// is downgraded to success after warning the user. Any other failure is thrown
+				// below, as in the other overload.
 				if (status == -13)
 				{
 					MessageBox.Show("WARNING!\nThe Port was added successfully, but the driver could not load.\nPlease reboot the computer for the add to take effect.\nThis will only need to be done for the first port added.");
@@ -918,6 +927,8 @@ namespace Lormerio.CprLib
 				}
 			}
 
+			if (status != 0)
+				throw new ApplicationException(Error.GetExceptionString(status));
 		}
 
 		/// <summary>
@@ -1296,7 +1307,10 @@ namespace Lormerio.CprLib
 				}
 			}
 			else
+			{
+				Marshal.FreeCoTaskMem(IpPtr);
 				throw new ApplicationException(Error.GetExceptionString(status));
+			}
 
 			Marshal.FreeCoTaskMem(IpPtr);
 			return (portInfo);
@@ -1364,7 +1378,7 @@ namespace Lormerio.CprLib
 						i++;
 					}
 				
-					if (i == dataString.Length)
+					if (i == dataString.Length && classParts[index] == null)
 						classParts[index] = "";
 
 					index++;

@@ -23,12 +23,17 @@ namespace Lormerio.CprLib
         public static DevicePort GetEvolutionPorts(Device device, ref DevicePort devPort, Options options)
         {
             // The value returned by AddRoutes is handed back to DeleteRoutes once the query has
-            // run.
+            // run, whether or not it succeeded.
             bool bRoutesAdded = IpRoute.AddRoutes(device);
 
-            GetEvolutionPortsViaXML(device, ref devPort, options);
-
-            IpRoute.DeleteRoutes(device, bRoutesAdded);
+            try
+            {
+                GetEvolutionPortsViaXML(device, ref devPort, options);
+            }
+            finally
+            {
+                IpRoute.DeleteRoutes(device, bRoutesAdded);
+            }
 
             return devPort;
             
@@ -160,7 +165,7 @@ namespace Lormerio.CprLib
                     {
                         // Login repeats until Open succeeds or the handler returns Cancel. On each
                         // failure the handler gets the device and can change UserName and Password
-                        // before the next attempt.
+                        // before the next attempt. With no handler the failure is thrown.
                         ftp.Open(device.IPAddrString, device.UserName, device.Password);
                         break;
                     }
@@ -173,6 +178,10 @@ namespace Lormerio.CprLib
                             {
                                 throw new Exception("User cancelled operation.");
                             }
+                        }
+                        else
+                        {
+                            throw;
                         }
                     }
                 }
@@ -192,6 +201,14 @@ namespace Lormerio.CprLib
             {
                 throw exc;
             }
+            finally
+            {
+                // The connection is closed whether or not the upload succeeded.
+                if (ftp.IsOpen)
+                {
+                    ftp.CloseNoWait();
+                }
+            }
 
             return successful;
         }
@@ -210,7 +227,7 @@ namespace Lormerio.CprLib
 
                 ms = GetXMLMemoryStream(device, options);
 
-                // Both a null stream and an empty reader are reported as "No Configuration".
+                // Both a null stream and an empty file are reported as "No Configuration".
                 if (ms == null)
                 {
                     throw new Exception("No Configuration");
@@ -221,7 +238,7 @@ namespace Lormerio.CprLib
                 // fetched.
                 textReader.XmlResolver = null;
 
-                if (textReader.EOF)
+                if (ms.Length == 0)
                 {
                     throw new Exception("No Configuration");
                 }
@@ -434,6 +451,10 @@ namespace Lormerio.CprLib
                                 {
                                     throw new Exception("User cancelled operation.");
                                 }
+                            }
+                            else
+                            {
+                                throw;
                             }
                         }
                     }

@@ -856,10 +856,10 @@ namespace Lormerio.CprLib
                             m_txtPorts[i].Text = m_txtPorts[j].Text;
                             m_txtAddrs[j].Text = "";
                             m_txtPorts[j].Text = "";
-                            // After a move, the source row becomes the next slot to fill, and the
-                            // inner loop keeps scanning below it. Each Text assignment fires the
-                            // TextChanged handlers, which re-enable or disable rows.
-                            i = j;
+                            // After a move, the outer loop goes on with the next row as the
+                            // slot to fill. Each Text assignment fires the TextChanged handlers,
+                            // which re-enable or disable rows.
+                            break;
                         }
                     }
                 }
@@ -1181,6 +1181,7 @@ namespace Lormerio.CprLib
                     txt.Text = txt.Text.Substring(0, txt.SelectionStart) +
                                 txt.Text.Substring(txt.SelectionStart + txt.SelectionLength);
                     txt.SelectionStart = selStart;
+                    e.Handled = true;
                 }
             }
             else if ((int)e.KeyChar >= (int)'0' && (int)e.KeyChar <= (int)'9')

@@ -17,8 +17,7 @@ namespace Lormerio.CprManager
 		/// <summary>
 		/// Scans the Plugins folder beside the executable and sorts every TestPluginControl found
 		/// into two groups: per-port test types, kept as types to be created later, and general
-		/// tests, created now and shown as tabs. Each group holds at most size-1 entries (24),
-		/// because the full check compares the index against size-1 instead of size.
+		/// tests, created now and shown as tabs. Each group holds at most size entries (25).
 		/// </summary>
 		private void LoadPlugins()
 		{
@@ -98,11 +97,11 @@ namespace Lormerio.CprManager
 									// A full group silently drops further plugins of that kind.
 									// Because "continue" is inside the foreach over files, the
 									// next DLL is still scanned.
-									if (plugin.IsForSingleComPort && ndx == size-1)
+									if (plugin.IsForSingleComPort && ndx == size)
                                     {
 										continue;
 									}
-									else if (!plugin.IsForSingleComPort && ndx2 == size-1)
+									else if (!plugin.IsForSingleComPort && ndx2 == size)
                                     {
 										continue;
 									}
@@ -134,8 +133,9 @@ namespace Lormerio.CprManager
 
 									}
 								}
-								catch
+								catch (Exception ex)
                                 {
+									ClsGlobal.ShowError("Loading Plugins", "Could not create the plugin in " + filePath + "\n" + ex.Message, ex.ToString());
 								}
                             }
 						}
@@ -673,8 +673,7 @@ namespace Lormerio.CprManager
 					// Stop the monitoring of the com ports before we save
 					m_quitComStatus = true;
 					// Status polling is stopped before any check. Every early-return path below
-					// must turn it back on (m_quitComStatus false, timer on). The PromptOpened
-					// paths do not.
+					// must turn it back on (m_quitComStatus false, timer on).
 					this.timer_Status.Enabled = false;
 					ClsGlobal.g_cprIf._CancelComStatus();
 
@@ -773,6 +772,8 @@ namespace Lormerio.CprManager
 							if (comPort.ComStatus == CprPortStatusEnum.Open)
 							{	
 								PromptOpened(comPort.PortNumber);
+								m_quitComStatus = false;
+								this.timer_Status.Enabled = true;
 								this.Cursor = curs;
 								EnableAllControls();
 								Status = "Save cancelled due to opened Com Port(s).";
@@ -789,6 +790,8 @@ namespace Lormerio.CprManager
 							if (comPort.ComStatus == CprPortStatusEnum.Open)
 							{
 								PromptOpened(comPort.PortNumber);
+								m_quitComStatus = false;
+								this.timer_Status.Enabled = true;
 								this.Cursor = curs;
 								EnableAllControls();
 								Status = "Save cancelled due to opened Com Port(s).";
@@ -832,6 +835,8 @@ namespace Lormerio.CprManager
 					else
 					{
 						Status = "No com ports to be saved.";
+						m_quitComStatus = false;
+						this.timer_Status.Enabled = true;
 						Cursor = curs;
 						EnableAllControls();
 					}

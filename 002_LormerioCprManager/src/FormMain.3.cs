@@ -348,8 +348,12 @@ namespace Lormerio.CprManager
                 }
                 e.Result = new object[] { oldCursor, detectedDevices, newDevices, errorList };
             }
-            catch
+            catch (Exception ex)
             {
+                // The failure is passed on in the error list, which the completed handler shows.
+                if (errorList == null)
+                    errorList = new System.Collections.ArrayList();
+                errorList.Add(ex.Message);
                 if (oldCursor != null)
                     e.Result = new object[] { oldCursor, detectedDevices, newDevices, errorList };
                 else
@@ -975,8 +979,9 @@ namespace Lormerio.CprManager
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                ClsGlobal.ShowError(ex);
             }
         }
 

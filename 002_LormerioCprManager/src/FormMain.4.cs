@@ -298,6 +298,11 @@ namespace Lormerio.CprManager
                     }
                 }
                 catch { }
+                finally
+                {
+                    if (regkey != null)
+                        regkey.Close();
+                }
                 MessageBox.Show("The Application defaults will take affect\nthe next time the applicaton is launched.");
             }
         }
@@ -410,7 +415,9 @@ namespace Lormerio.CprManager
         /// <param name="e"></param>
         private void bgWrkr_Status_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            int status = (int)e.Result;
+            // A run that quit early leaves no result, and a run that threw has an error instead;
+            // both count as no change.
+            int status = (e.Error == null && e.Result != null) ? (int)e.Result : -1;
             // The wait result is ignored. After a one second timeout the handler runs without
             // holding the mutex, and ReleaseMutex below then throws because this thread does not
             // own it.
@@ -1041,7 +1048,9 @@ namespace Lormerio.CprManager
                         m_testInProgress = true;
                         this.modifiedStatus.Text = testName + " Test is Running";
                         m_endProgress = false;
-                        bgWrkr_Progress.RunWorkerAsync();
+                        // A progress run still going on (its end not yet seen) serves this test.
+                        if (!bgWrkr_Progress.IsBusy)
+                            bgWrkr_Progress.RunWorkerAsync();
                         DisableTestingControls();
                         if (testControl.CurComPort != null)
                         {

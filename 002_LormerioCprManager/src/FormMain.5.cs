@@ -54,13 +54,15 @@ namespace Lormerio.CprManager
                             ResetComPort(cp);
                         }
                         // NeedsRemoving is checked first. A port that is both new and marked for
-                        // removal is only restored and stays in the list; it is not dropped as a
-                        // new port.
+                        // removal is restored and then dropped as a new port, since it was never
+                        // saved.
                         if (cp.NeedsRemoving == true)
                         {
                             // restore if it needed to removed
                             cp.NeedsRemoving = false;
                             Status = String.Format("Com Port {0} - Restoring", cp.PortNumber);
+                            if (cp.IsNew == true)
+                                newComPorts.Add(cp);
                         }
                         else if(cp.IsNew == true)
                         {
@@ -266,11 +268,14 @@ namespace Lormerio.CprManager
                     else
                     {
                         closeComPortToolStripMenuItem.Enabled = false;
-                        // The item is disabled and its Tag cleared whenever the port is closed, so
-                        // ProcessCloseCommand gets null if it is ever invoked.
+                        // The item is disabled and its Tag cleared when the port is closed, unless
+                        // a NoNetClose port is still connected: then it ends the network session
+                        // through ProcessCloseCommand.
                         closeComPortToolStripMenuItem.Tag = null;
                         if (currentCom.NoNetClose && currentCom.NetworkStatus == CprNetworkStatusEnum.Connected)
                         {
+                            closeComPortToolStripMenuItem.Enabled = true;
+                            closeComPortToolStripMenuItem.Tag = currentCom;
                             closeComPortToolStripMenuItem.Text = "Disconnect " + currentCom.BaseName + " from Device Server";
                         }
                         else
@@ -388,8 +393,8 @@ namespace Lormerio.CprManager
 
             // Holding Ctrl and Shift while choosing the menu item passes true as the last
             // argument.
-            FormCfgBrowse f = new FormCfgBrowse(this.m_products, this.m_products.PibInformation.PibDownloadFile, LtxApplication.CPR, false, kb.CtrlKeyDown && kb.ShiftKeyDown);
-            f.ShowDialog();
+            using (FormCfgBrowse f = new FormCfgBrowse(this.m_products, this.m_products.PibInformation.PibDownloadFile, LtxApplication.CPR, false, kb.CtrlKeyDown && kb.ShiftKeyDown))
+                f.ShowDialog();
         }
 
         private void SetShowHideTSB(HideStatus hideStatus)
@@ -528,7 +533,7 @@ namespace Lormerio.CprManager
                 tlvComPorts.Focus();
                 // e.X and e.Y are screen coordinates, so the list's screen origin is subtracted
                 // before hit-testing.
-                Point pt = tlvComPorts.PointToScreen(new Point(tlvComPorts.Bounds.X, tlvComPorts.Bounds.Y));
+                Point pt = tlvComPorts.PointToScreen(new Point(0, 0));
                 Int32 x = e.X - pt.X;
                 Int32 y = e.Y - pt.Y;
 
@@ -722,6 +727,7 @@ namespace Lormerio.CprManager
                 ExcludedIds = myForm.ExcludedIds;
                 SaveAppValues(options);
             }
+            myForm.Dispose();
         }
 
         private void bgWrkr_Evolution_DoWork(object sender, DoWorkEventArgs e)
@@ -812,8 +818,9 @@ namespace Lormerio.CprManager
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                ClsGlobal.ShowError(ex);
             }
             finally
             {
@@ -925,7 +932,9 @@ namespace Lormerio.CprManager
 
         private void cPRInterfaceLoggingToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.bgWrkr_LogViewer.RunWorkerAsync();
+            // While the log viewer is still open, its worker is busy and the click does nothing.
+            if (!this.bgWrkr_LogViewer.IsBusy)
+                this.bgWrkr_LogViewer.RunWorkerAsync();
         }
 
         private void bgWrkr_LogViewer_DoWork(object sender, DoWorkEventArgs e)

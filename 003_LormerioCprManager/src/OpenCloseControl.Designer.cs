@@ -402,6 +402,9 @@ namespace Lormerio.CprManager
       }
       else
       {
+        // A close still running keeps the worker busy; the click then waits for it.
+        if (bgWrkr_DoTest.IsBusy)
+          return;
         timer1.Enabled = false;
         TestComplete();
         lblPortStatus.Text = String.Format("Attempting to Close Com Port... Please Wait.");
@@ -432,6 +435,10 @@ namespace Lormerio.CprManager
             m_curComPort.RxEof = 0;
             this.m_serialPort = m_curComPort.SerialPortControl;
             this.m_serialPort.ReadTimeout = 1000;
+            // Each update hooks the handlers again, so any earlier hooks are taken off first.
+            this.m_serialPort.ErrorReceived -= new System.IO.Ports.SerialErrorReceivedEventHandler(this.SerialPortControl_ErrorReceived);
+            this.m_serialPort.PinChanged -= new System.IO.Ports.SerialPinChangedEventHandler(this.SerialPortControl_PinChanged);
+            this.m_serialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(m_serialPort_DataReceived);
             this.m_serialPort.ErrorReceived += new System.IO.Ports.SerialErrorReceivedEventHandler(this.SerialPortControl_ErrorReceived);
             this.m_serialPort.PinChanged += new System.IO.Ports.SerialPinChangedEventHandler(this.SerialPortControl_PinChanged);
             this.m_serialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(m_serialPort_DataReceived);
@@ -485,7 +492,9 @@ namespace Lormerio.CprManager
                 if (m_quit) return;
 
                 m_curComPort.RxData += (ulong)nBytes;
-                txtRxData.Text = m_curComPort.RxData.ToString();
+                // The serial events run on a worker thread, so the text is set on the UI thread.
+                string rxData = m_curComPort.RxData.ToString();
+                BeginInvoke((MethodInvoker)delegate { txtRxData.Text = rxData; });
 
                 nBytes = m_curComPort.Read(recData, 0, recData.Length);
             }
@@ -493,7 +502,8 @@ namespace Lormerio.CprManager
         else if (e.EventType == System.IO.Ports.SerialData.Eof)
         {
             m_curComPort.RxEof++;
-            txtRxEof.Text = m_curComPort.RxEof.ToString();
+            string rxEof = m_curComPort.RxEof.ToString();
+            BeginInvoke((MethodInvoker)delegate { txtRxEof.Text = rxEof; });
         }
     }
 

@@ -44,12 +44,13 @@ namespace Lormerio.Common
             {
                 if (preStr == null)
                 {
-                    // A null prefix looks up the bare key; otherwise the key is "prefix.key".
-                    rawStr = m_resourceManager.GetString(keyStr);
+                    // A null prefix looks up the bare key; otherwise the key is "prefix.key". Both
+                    // are looked up in Culture, or in the thread's UI culture when it is null.
+                    rawStr = m_resourceManager.GetString(keyStr, m_cultureInfo);
                 }
                 else
                 {
-                    rawStr = m_resourceManager.GetString(preStr + '.' + keyStr);
+                    rawStr = m_resourceManager.GetString(preStr + '.' + keyStr, m_cultureInfo);
                 }
 
 

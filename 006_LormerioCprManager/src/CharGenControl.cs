@@ -145,6 +145,12 @@ namespace Lormerio.CprManager
                 return false;
             }
             
+            // The workers of the last Stop end within half a second; until then the discovery
+            // worker still holds the UDP port and the wait worker cannot be started again.
+            while (bgWrkr_CmdProxy.IsBusy || bgWrkr_ConnectWait.IsBusy)
+            {
+                Application.DoEvents();
+            }
             this.panelBottom.Controls.Clear();
             m_connectionList.Clear();
             m_addConnectionList.Clear();
@@ -184,12 +190,19 @@ namespace Lormerio.CprManager
                 m_server.Close();
                 m_server = null;
             }
-            foreach(ConnectControl cc in m_connectionList)
+            // Accepts add to the list on a pool thread, so the list is copied under its lock.
+            ConnectControl[] connections;
+            lock (m_connectionList)
+            {
+                connections = new ConnectControl[m_connectionList.Count];
+                ((ICollection)m_connectionList).CopyTo(connections, 0);
+                m_connectionList.Clear();
+            }
+            foreach(ConnectControl cc in connections)
             {
                 // Each sender stops after its current send job and closes its own socket.
                 cc.AbortSend();
             }
-            m_connectionList.Clear();
             btnListen.Text = "Listen";
             txtTcpPortListen.Enabled = true;
             this.lblStatus.Text = "Press the Listen button to start listening.";
@@ -208,7 +221,8 @@ namespace Lormerio.CprManager
                     client = listener.EndAccept(iar);
                     cc = new ConnectControl(client, (int)nudSendDelay.Value, m_byteBuf);
 					
-                    m_connectionList.Add(cc);
+                    lock (m_connectionList)
+                        m_connectionList.Add(cc);
                     cc.DisconnectEvent += new AbortConnection(cc_DisconnectEvent);
                     cc.StartSend();
                 }
@@ -218,7 +232,8 @@ namespace Lormerio.CprManager
                     // list, stop its sender, and close the client socket.
                     if (cc != null)
                     {
-                        m_connectionList.Remove(cc);
+                        lock (m_connectionList)
+                            m_connectionList.Remove(cc);
                         cc.AbortSend();
                     }
                     if (client != null)
@@ -226,20 +241,38 @@ namespace Lormerio.CprManager
                     MessageBox.Show("Error when accepting a connection!\n" + exc.ToString());
                 }
                 // Re-arm even after a failed accept, so one bad client does not stop listening.
-                m_server.BeginAccept(new AsyncCallback(AcceptConn), this.m_server);
+                // Stop may have closed and cleared the listener meanwhile.
+                Socket server = m_server;
+                if (server != null && !m_quit)
+                {
+                    try
+                    {
+                        server.BeginAccept(new AsyncCallback(AcceptConn), server);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
+                }
             }
         }
 
         private void cc_DisconnectEvent(ConnectControl cc)
         {
-            m_connectionList.Remove(cc);
+            lock (m_connectionList)
+                m_connectionList.Remove(cc);
         }
 
         private void nudSendDelay_ValueChanged(object sender, System.EventArgs e)
         {
             try
             {
-                foreach(ConnectControl cc in m_connectionList)
+                ConnectControl[] connections;
+                lock (m_connectionList)
+                {
+                    connections = new ConnectControl[m_connectionList.Count];
+                    ((ICollection)m_connectionList).CopyTo(connections, 0);
+                }
+                foreach(ConnectControl cc in connections)
                 {
                     cc.SendDelay = (int)nudSendDelay.Value;
                 }
@@ -274,11 +307,11 @@ namespace Lormerio.CprManager
                 foreach(ConnectControl cc in m_addConnectionList)
                 {
                     Point pt = cc.Location;
-                    // Rows stack by the current count, e.g. with 3 connections a new control goes
-                    // at Y = 2 * Height.
-                    pt.Y = (m_connectionList.Count-1) * cc.Height;
+                    // Rows stack below every control already in the panel, hidden ended ones
+                    // included, e.g. with 2 controls there a new one goes at Y = 2 * Height.
+                    pt.Y = this.panelBottom.Controls.Count * cc.Height;
                     cc.Location = pt;
-                    this.panelBottom.Height = m_connectionList.Count * cc.Height;
+                    this.panelBottom.Height = (this.panelBottom.Controls.Count + 1) * cc.Height;
                     this.panelBottom.Controls.Add(cc);
                 }
                 // Removed controls stay in the panel. ConnectControl hides itself in EndControl.
@@ -347,6 +380,11 @@ namespace Lormerio.CprManager
 
         protected override void Dispose(bool disposing)
         {
+            // Closes the listener and lets the discovery loop end and close the UDP socket.
+            if (disposing)
+            {
+                EndListening();
+            }
             if (disposing && components != null)
             {
                 components.Dispose();

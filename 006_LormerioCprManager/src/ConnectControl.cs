@@ -68,13 +68,12 @@ namespace Lormerio.CprManager
                 return txtConnected.Text;
             }
         }
-        public uint DataSent
+        public ulong DataSent
         {
             get
             {
-                // A total above uint.MaxValue (4294967295) fails to convert and reads as 0, while
-                // the text box keeps counting in a ulong.
-                try{ return Convert.ToUInt32(txtDataSent.Text);}
+                // Read as a ulong, as the text box counts.
+                try{ return Convert.ToUInt64(txtDataSent.Text);}
                 catch{ return 0;}
             }
         }
@@ -114,8 +113,11 @@ namespace Lormerio.CprManager
         }
         private void EndControl()
         {
+            // The event is raised once: a Disconnect press and the send job that ends after it
+            // both come here.
             if (DisconnectEvent != null)
                 DisconnectEvent(this);
+            DisconnectEvent = null;
             Visible = false;
         }
 
@@ -186,6 +188,8 @@ namespace Lormerio.CprManager
                     }
                     if (!status)
                         btnDisconnect.Text = "Remove";
+                    if (exception)
+                        MessageBox.Show((string)results[2], "Char Gen");
                     EndControl();
                 }
                 else

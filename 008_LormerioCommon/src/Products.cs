@@ -259,7 +259,9 @@ namespace Lormerio.Common
 
             try
             {
-                bool doCopy = true;
+                // A user file that is already there is replaced only through the install stamp
+                // check below; without a machine stamp it is kept.
+                bool doCopy = !File.Exists(copyTo);
                 try
                 {
                     // get install date, time from registry
@@ -353,6 +355,7 @@ namespace Lormerio.Common
                                                 }
                                             }
                                         }
+                                        lmSubKey.Close();
                                     }
 
                                 }
@@ -361,6 +364,7 @@ namespace Lormerio.Common
                                 }
                             }
                         }
+                        softwareUserSubKey.Close();
                     }
                 }
                 catch
@@ -403,9 +407,10 @@ namespace Lormerio.Common
         private bool OkToCopy(string candidateFile, string existingFile)
         {
             bool doCopy = false;
+            FileStream existingStream = null;
             try
             {
-                FileStream existingStream = new FileStream(existingFile,
+                existingStream = new FileStream(existingFile,
                     FileMode.Open, FileAccess.Read);
                 FileStream candidateStream = new FileStream(candidateFile,
                      FileMode.Open, FileAccess.Read);
@@ -536,6 +541,12 @@ namespace Lormerio.Common
             }
             catch
             {
+            }
+            finally
+            {
+                // Closed here too when the template could not be opened or read.
+                if (existingStream != null)
+                    existingStream.Close();
             }
 
             return doCopy;
@@ -1562,10 +1573,9 @@ namespace Lormerio.Common
 
                     ms.Seek(0, SeekOrigin.Begin);
                     string ext = GetNextAvailableExtension(fileName);
-                    // The current file becomes the backup. File.Move throws if fileName does not
-                    // exist, and the new content is then never written. The message box below
-                    // reports this.
-                    File.Move(fileName, fileName + ext);
+                    // The current file, if there is one, becomes the backup.
+                    if (File.Exists(fileName))
+                        File.Move(fileName, fileName + ext);
                     WriteXmlToFile(fileName, ms);
                     // Subscribers are notified only after the file has been written, so they see
                     // data that is already on disk.
@@ -1862,9 +1872,8 @@ namespace Lormerio.Common
         /// </summary>
         public void WriteXmlToFile(string fileName, MemoryStream ms)
         {
-            FileStream fs = File.Create(fileName);
-            fs.Write(ms.GetBuffer(), 0, (int)ms.Length);
-            fs.Close();
+            using (FileStream fs = File.Create(fileName))
+                fs.Write(ms.GetBuffer(), 0, (int)ms.Length);
         }
 		#endregion
 	}
