@@ -30,6 +30,14 @@ namespace Tests
 			}
 		}
 
+		/// <summary>Shows the form, adds this port and selects it in the tree.</summary>
+		private static void SelectNewPort(FormMain form, int number)
+		{
+			form.Show();
+			Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, number) });
+			form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com " + number + " (New)", false);
+		}
+
 		[Fact]
 		public void StartListsDriverPortsInTheTree()
 		{
@@ -119,9 +127,7 @@ namespace Tests
 			Helpers.FreshDriver();
 			using (FormMain form = new FormMain())
 			{
-				form.Show();
-				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 7) });
-				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 7 (New)", false);
+				SelectNewPort(form, 7);
 				ComPort port = form.ConfigControl.ComPort;
 				Helpers.Call(form.ConfigControl, "btnResetToDefaults_Click", null, EventArgs.Empty);
 				Assert.True(port.IsNew);
@@ -141,9 +147,7 @@ namespace Tests
 			Helpers.FreshDriver();
 			using (FormMain form = new FormMain())
 			{
-				form.Show();
-				Helpers.Call(form, "UpdateComPortTree", new object[] { Boxes(form, 7) });
-				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 7 (New)", false);
+				SelectNewPort(form, 7);
 				ServiceControl services = form.ConfigControl.ServiceControl;
 				for (int i = 0; i < 4; i++)
 				{

@@ -190,15 +190,7 @@ namespace Lormerio.CprManager
                 m_server.Close();
                 m_server = null;
             }
-            // Accepts add to the list on a pool thread, so the list is copied under its lock.
-            ConnectControl[] connections;
-            lock (m_connectionList)
-            {
-                connections = new ConnectControl[m_connectionList.Count];
-                ((ICollection)m_connectionList).CopyTo(connections, 0);
-                m_connectionList.Clear();
-            }
-            foreach(ConnectControl cc in connections)
+            foreach(ConnectControl cc in CopyConnections(true))
             {
                 // Each sender stops after its current send job and closes its own socket.
                 cc.AbortSend();
@@ -206,6 +198,21 @@ namespace Lormerio.CprManager
             btnListen.Text = "Listen";
             txtTcpPortListen.Enabled = true;
             this.lblStatus.Text = "Press the Listen button to start listening.";
+        }
+        /// <summary>
+        /// Accepts add to the list on a pool thread, so the list is copied, and cleared when asked,
+        /// under its lock.
+        /// </summary>
+        private ConnectControl[] CopyConnections(bool clear)
+        {
+            lock (m_connectionList)
+            {
+                ConnectControl[] connections = new ConnectControl[m_connectionList.Count];
+                ((ICollection)m_connectionList).CopyTo(connections, 0);
+                if (clear)
+                    m_connectionList.Clear();
+                return connections;
+            }
         }
         private void AcceptConn(IAsyncResult iar)
         {
@@ -266,13 +273,7 @@ namespace Lormerio.CprManager
         {
             try
             {
-                ConnectControl[] connections;
-                lock (m_connectionList)
-                {
-                    connections = new ConnectControl[m_connectionList.Count];
-                    ((ICollection)m_connectionList).CopyTo(connections, 0);
-                }
-                foreach(ConnectControl cc in connections)
+                foreach(ConnectControl cc in CopyConnections(false))
                 {
                     cc.SendDelay = (int)nudSendDelay.Value;
                 }
