@@ -38,6 +38,11 @@ def merge(stored_path, uploaded_path):
 
 
 class DeviceHandler(FTPHandler):
+    # A client may QUIT and close right after an upload, before the 226 reply (as EvolutionPorts does).
+    # Without sendfile, pyftpdlib's closing debug line does not touch the closed upload file, so the
+    # transfer still ends in on_file_received and is merged.
+    use_sendfile = False
+
     def ftp_RETR(self, file):
         folder, name = os.path.split(file)
         return super().ftp_RETR(os.path.join(folder, name.split(":")[0]))
