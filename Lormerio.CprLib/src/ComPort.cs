@@ -1428,9 +1428,9 @@ namespace Lormerio.CprLib
             int usedAddrPorts = 0;
             int k;
             int m;
-            // Eight slots, one for each possible service (MAX_SERVICES).
-            string[] usedAddrs = new string[8];
-            string[] usedPorts = new string[8];
+            // One slot for each possible service.
+            string[] usedAddrs = new string[MAX_SERVICES];
+            string[] usedPorts = new string[MAX_SERVICES];
 
             try
             {

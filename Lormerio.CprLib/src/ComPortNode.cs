@@ -25,7 +25,7 @@ namespace Lormerio.CprLib {
 		// ----
 		#region ComPortNode:CanModifyEvent
 
-		public event CanModifyEventHandler CanModifyEventEvent;
+		public event CanModifyEventHandler CanModifyEvent;
 
 		// ----
 		#endregion
@@ -85,9 +85,9 @@ namespace Lormerio.CprLib {
 			}
 			// Controls are enabled only when a CanModify handler exists. Without one,
 			// ConfigControlEnabledEvent never fires and the controls keep their previous state.
-			if (CanModifyEventEvent != null) {
+			if (CanModifyEvent != null) {
 				// The false argument is passed as the handler's show flag.
-				if (!CanModifyEventEvent(m_comPort, false)) {
+				if (!CanModifyEvent(m_comPort, false)) {
 					if (ConfigControlEnabledEvent != null) {
 						ConfigControlEnabledEvent(m_comPort, false);
 					}

@@ -420,7 +420,7 @@ namespace Lormerio.CprLib
             resources.GetString("cboDtrConnection.Items5")});
 			resources.ApplyResources(this.cboDtrConnection, "cboDtrConnection");
 			this.cboDtrConnection.Name = "cboDtrConnection";
-			this.cboDtrConnection.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.cboDtrConnection.SelectedIndexChanged += new System.EventHandler(this.cboDtrConnection_SelectedIndexChanged);
 			// 
 			// cboTransmitComplete
 			// 

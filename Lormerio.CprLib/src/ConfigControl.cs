@@ -748,7 +748,7 @@ namespace Lormerio.CprLib
 			this.Refresh();
 		}
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cboDtrConnection_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			if(Populated && m_comPort != null)
 			{

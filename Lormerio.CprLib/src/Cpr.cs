@@ -629,8 +629,8 @@ namespace Lormerio.CprLib
 
     public delegate void PopulateConfigHandler(ComPort comPort, Device newDevice, CprDeviceProps devProps);
 
-    public delegate void ProcessCloseComandHandler(ComPort comPort);
-    public delegate void ProcessDisconnectComandHandler(ComPort comPort);
+    public delegate void ProcessCloseCommandHandler(ComPort comPort);
+    public delegate void ProcessDisconnectCommandHandler(ComPort comPort);
 
     public delegate DialogResult PromptPasswordHandler(Device device);
 }

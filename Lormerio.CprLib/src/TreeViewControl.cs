@@ -19,8 +19,8 @@ namespace Lormerio.CprLib
 		public event StatusTextHandler StatusText;
 		public event SetupGroupHandlers SetupGroupEvent;
 		public event SetupPortHandlers SetupPortEvent;
-		public event ProcessDisconnectComandHandler ProcessDisconnectComandEvent;
-		public event ProcessCloseComandHandler ProcessCloseComandEvent;
+		public event ProcessDisconnectCommandHandler ProcessDisconnectCommandEvent;
+		public event ProcessCloseCommandHandler ProcessCloseCommandEvent;
 		public event ReleasePortHandler ReleasePortEvent;
 
 		public TreeViewControl()
@@ -191,14 +191,14 @@ namespace Lormerio.CprLib
 
 		private void closeMenuItem_Click(object sender, EventArgs e)
 		{
-			if (SelectedPort != null && ProcessCloseComandEvent != null)
-				ProcessCloseComandEvent(SelectedPort);
+			if (SelectedPort != null && ProcessCloseCommandEvent != null)
+				ProcessCloseCommandEvent(SelectedPort);
 		}
 
 		private void disconnectMenuItem_Click(object sender, EventArgs e)
 		{
-			if (SelectedPort != null && ProcessDisconnectComandEvent != null)
-				ProcessDisconnectComandEvent(SelectedPort);
+			if (SelectedPort != null && ProcessDisconnectCommandEvent != null)
+				ProcessDisconnectCommandEvent(SelectedPort);
 		}
 
 		private void releaseMenuItem_Click(object sender, EventArgs e)

@@ -274,8 +274,8 @@ namespace Lormerio.CprManager
                 treeViewControl1.StatusText += new StatusTextHandler(treeViewControl1_StatusText);
                 treeViewControl1.SetupGroupEvent += new SetupGroupHandlers(treeViewControl1_SetupGroupEvent);
                 treeViewControl1.SetupPortEvent += new SetupPortHandlers(treeViewControl1_SetupPortEvent);
-                treeViewControl1.ProcessDisconnectComandEvent += new ProcessDisconnectComandHandler(treeViewControl1_ProcessDisconnectComandEvent);
-                treeViewControl1.ProcessCloseComandEvent += new ProcessCloseComandHandler(treeViewControl1_ProcessCloseComandEvent);
+                treeViewControl1.ProcessDisconnectCommandEvent += new ProcessDisconnectCommandHandler(treeViewControl1_ProcessDisconnectCommandEvent);
+                treeViewControl1.ProcessCloseCommandEvent += new ProcessCloseCommandHandler(treeViewControl1_ProcessCloseCommandEvent);
                 treeViewControl1.ReleasePortEvent += new ReleasePortHandler(treeViewControl1_ReleasePortEvent);
 
                 tlvComPorts.Visible = true;
@@ -479,12 +479,12 @@ namespace Lormerio.CprManager
             StatusTextHandler(text);
         }
 
-        private void treeViewControl1_ProcessCloseComandEvent(ComPort comPort)
+        private void treeViewControl1_ProcessCloseCommandEvent(ComPort comPort)
         {
             ProcessCloseCommand(comPort);
         }
 
-        private void treeViewControl1_ProcessDisconnectComandEvent(ComPort comPort)
+        private void treeViewControl1_ProcessDisconnectCommandEvent(ComPort comPort)
         {
             ProcessDisconnectCommand(comPort);
         }
@@ -500,7 +500,7 @@ namespace Lormerio.CprManager
 
         private void treeViewControl1_SetupPortEvent(ComPortNode comPortNode)
         {
-            comPortNode.CanModifyEventEvent += new CanModifyEventHandler(comPortNode_CanModifyEventEvent);
+            comPortNode.CanModifyEvent += new CanModifyEventHandler(comPortNode_CanModifyEvent);
             comPortNode.ConfigControlEnabledEvent += new ConfigControlEnabledHandler(comPortNode_ConfigControlEnabledEvent);
             comPortNode.PopulateConfigEvent += new PopulateConfigHandler(comPortNode_PopulateConfigEvent);
             comPortNode.SetComPortModeEvent += new SetComPortModeHandler(comPortNode_SetComPortModeEvent);
@@ -633,7 +633,7 @@ namespace Lormerio.CprManager
             }
         }
 
-        bool comPortNode_CanModifyEventEvent(ComPort comPort, bool displayMsg)
+        bool comPortNode_CanModifyEvent(ComPort comPort, bool displayMsg)
         {
             return CanModify(comPort, displayMsg);
         }
