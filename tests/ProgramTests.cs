@@ -242,7 +242,7 @@ namespace Tests
 				form.treeViewControl1.treeView1.SelectedNode = form.treeViewControl1.FindComTreeNode("Com 14 (Inaccessible)", false);
 				Helpers.Call(form, "comPortToolStripMenuItem_DropDownOpened", null, EventArgs.Empty);
 				Assert.True(Helpers.Field<ToolStripMenuItem>(form, "releasePortToolStripMenuItem").Enabled);
-				Helpers.Call(form, "releasePortToolStripMenuItem_Click_1", null, EventArgs.Empty);
+				Helpers.Call(form, "releasePortToolStripMenuItem_Click", null, EventArgs.Empty);
 				Assert.Empty(Helpers.Field<ComPortList>(form, "m_comPorts"));
 				Assert.DoesNotContain("port 14", File.ReadAllText(Path.Combine(dir, "state")));
 			}

@@ -100,7 +100,7 @@ namespace Lormerio.CprManager
         private void tabControlComTests_Leave(System.Object sender, System.EventArgs e)
         {
         }
-        private void saveComPortConfigToolStripMenuItem_Click_1(System.Object sender, System.EventArgs e)
+        private void saveComPortConfigToolStripMenuItem_Click(System.Object sender, System.EventArgs e)
         {
             // Choosing Cancel at the unsaved-changes prompt aborts the save before the file dialog
             // appears.
@@ -114,7 +114,7 @@ namespace Lormerio.CprManager
                 this.saveComPortConfig(this.saveFileDialog_CpConfig.FileName);
             }
         }
-        private void openComPortConfigToolStripMenuItem_Click_1(System.Object sender, System.EventArgs e)
+        private void openComPortConfigToolStripMenuItem_Click(System.Object sender, System.EventArgs e)
         {
             if (m_testInProgress)
             {
@@ -718,7 +718,7 @@ namespace Lormerio.CprManager
             this.Status = e.UserState as string;
         }
 
-        private void toolStripButton1_Click_1(object sender, EventArgs e)
+        private void tsbExclude_Click(object sender, EventArgs e)
         {
             FormExcludeDevices myForm = new FormExcludeDevices(ExcludedIds, m_products);
             DialogResult res = myForm.ShowDialog();
@@ -916,7 +916,7 @@ namespace Lormerio.CprManager
 
         #endregion
 
-        private void releasePortToolStripMenuItem_Click_1(object sender, EventArgs e)
+        private void releasePortToolStripMenuItem_Click(object sender, EventArgs e)
         {
             TreeNode tn = treeViewControl1.treeView1.SelectedNode;
 

@@ -585,7 +585,7 @@ namespace Lormerio.CprManager
             // 
             resources.ApplyResources(this.tsbExclude, "tsbExclude");
             this.tsbExclude.Name = "tsbExclude";
-            this.tsbExclude.Click += new System.EventHandler(this.toolStripButton1_Click_1);
+            this.tsbExclude.Click += new System.EventHandler(this.tsbExclude_Click);
             // 
             // menuStrip1
             // 
@@ -639,13 +639,13 @@ namespace Lormerio.CprManager
             // 
             this.saveComPortConfigToolStripMenuItem.Name = "saveComPortConfigToolStripMenuItem";
             resources.ApplyResources(this.saveComPortConfigToolStripMenuItem, "saveComPortConfigToolStripMenuItem");
-            this.saveComPortConfigToolStripMenuItem.Click += new System.EventHandler(this.saveComPortConfigToolStripMenuItem_Click_1);
+            this.saveComPortConfigToolStripMenuItem.Click += new System.EventHandler(this.saveComPortConfigToolStripMenuItem_Click);
             // 
             // openComPortConfigToolStripMenuItem
             // 
             this.openComPortConfigToolStripMenuItem.Name = "openComPortConfigToolStripMenuItem";
             resources.ApplyResources(this.openComPortConfigToolStripMenuItem, "openComPortConfigToolStripMenuItem");
-            this.openComPortConfigToolStripMenuItem.Click += new System.EventHandler(this.openComPortConfigToolStripMenuItem_Click_1);
+            this.openComPortConfigToolStripMenuItem.Click += new System.EventHandler(this.openComPortConfigToolStripMenuItem_Click);
             // 
             // addRemoveToolStripMenuItem
             // 
@@ -669,7 +669,7 @@ namespace Lormerio.CprManager
             // 
             resources.ApplyResources(this.releasePortToolStripMenuItem, "releasePortToolStripMenuItem");
             this.releasePortToolStripMenuItem.Name = "releasePortToolStripMenuItem";
-            this.releasePortToolStripMenuItem.Click += new System.EventHandler(this.releasePortToolStripMenuItem_Click_1);
+            this.releasePortToolStripMenuItem.Click += new System.EventHandler(this.releasePortToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 

@@ -268,8 +268,8 @@ namespace Lormerio.CprManager
                 configControl1.ServiceControl.ServicePortEvent += new ServicePortEventHandler(SetServicePort);
                 configControl1.ServiceControl.CheckForRemovals += new CheckForRemovalsEventHandler(CheckForRemovals);
 
-                treeViewControl1.RemovePortInListViewEvent += new RemovePortInListViewHandler(treeViewControl1__RemovePortInListView);
-                treeViewControl1.UpdatePortInListViewEvent += new UpdatePortInListViewHandler(treeViewControl1__UpdatePortInListView);
+                treeViewControl1.RemovePortInListViewEvent += new RemovePortInListViewHandler(treeViewControl1_RemovePortInListView);
+                treeViewControl1.UpdatePortInListViewEvent += new UpdatePortInListViewHandler(treeViewControl1_UpdatePortInListView);
 
                 treeViewControl1.StatusText += new StatusTextHandler(treeViewControl1_StatusText);
                 treeViewControl1.SetupGroupEvent += new SetupGroupHandlers(treeViewControl1_SetupGroupEvent);
@@ -677,7 +677,7 @@ namespace Lormerio.CprManager
         /// Matches list rows by their display text against comPort.ToString(). Only the first match
         /// is updated, and nothing happens while the list is hidden.
         /// </summary>
-        private void treeViewControl1__UpdatePortInListView(ComPort comPort)
+        private void treeViewControl1_UpdatePortInListView(ComPort comPort)
         {
             if (tlvComPorts.Visible)
             {
@@ -707,7 +707,7 @@ namespace Lormerio.CprManager
             }
         }
 
-        private void treeViewControl1__RemovePortInListView(ComPort comPort)
+        private void treeViewControl1_RemovePortInListView(ComPort comPort)
         {
             if (tlvComPorts.Visible)
             {
