@@ -80,7 +80,12 @@ namespace Tests
 				incoming.Add(Clone(ft));
 			incoming.GetFirmwareFromID("E2").Name = "Evolution Server Two Plus";
 			incoming.GetFirmwareFromID("E2").Comments = "new note";
-			incoming.GetFirmwareFromID("C4").Category = "Evolution Servers";
+			// C4, without comments here, comes after E2's Append and keeps its incoming ones.
+			FirmwareType c4 = incoming.GetFirmwareFromID("C4");
+			incoming.Remove(c4);
+			incoming.Add(c4);
+			c4.Category = "Evolution Servers";
+			c4.Comments = "C4 note";
 			incoming.Add(new FirmwareType("Z9", "Test Nine", "CobOS Servers"));
 
 			using (FormCfgBrowse browse = new FormCfgBrowse(products, "", LtxApplication.CPR, false, false))
@@ -94,6 +99,7 @@ namespace Tests
 				Assert.Equal("Evolution Server Two Plus", e2.Name);
 				Assert.StartsWith("old note", e2.Comments);
 				Assert.EndsWith("new note", e2.Comments);
+				Assert.Equal("C4 note", products.GetFirmwareType("C4").Comments);
 				Assert.Equal("Test Nine", products.GetFirmwareType("Z9").Name);
 				Assert.Contains("Z9", (string)args[3]);
 				Assert.Contains("C4", (string)args[5]);

@@ -142,7 +142,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ServiceRowsCloseUpTheGapsAboveThem()
+		public void ServiceRowsCloseUpTheGapsAboveThemAndKeepTheirServiceThroughARejectedAddress()
 		{
 			Helpers.FreshDriver();
 			using (FormMain form = new FormMain())
@@ -162,6 +162,15 @@ namespace Tests
 				Assert.Equal("10.0.0.3", services.IPAddresses[0].Text);
 				Assert.Equal("10.0.0.4", services.IPAddresses[1].Text);
 				Assert.Equal("", services.IPAddresses[2].Text);
+
+				// A rejected address, another box's check, then the corrected address: the row keeps its service.
+				services.IPAddresses[0].Text = "10.0.5";
+				services.CheckServiceIp(services.IPAddresses[0], true);
+				services.CheckServicePort(services.IPPorts[1], true);
+				services.IPAddresses[0].Text = "10.0.0.8";
+				services.CheckServiceIp(services.IPAddresses[0], true);
+				Assert.Equal("10.0.0.8", form.ConfigControl.ComPort.Services[0].IPAddrString);
+				Assert.Equal(3, form.ConfigControl.ComPort.Services[0].IPPort);
 			}
 		}
 
@@ -245,6 +254,27 @@ namespace Tests
 				Helpers.Call(form, "releasePortToolStripMenuItem_Click", null, EventArgs.Empty);
 				Assert.Empty(Helpers.Field<ComPortList>(form, "m_comPorts"));
 				Assert.DoesNotContain("port 14", File.ReadAllText(Path.Combine(dir, "state")));
+			}
+		}
+
+		[Fact]
+		public void InterfaceLogShowsTheDriverCallsAndCopyOfAnEmptyLogDoesNothing()
+		{
+			Helpers.FreshDriver();
+			using (FormMain form = new FormMain())
+			{
+				// Opened twice at once, as from the Tools menu: the second log has nothing new to show.
+				for (int i = 0; i < 2; i++)
+					using (FormIfMonitor log = new FormIfMonitor())
+					{
+						log.ClipboardEvent += (ClipboardEventHandler)Delegate.CreateDelegate(typeof(ClipboardEventHandler), form, "fmain_ClipboardEvent");
+						log.Show();
+						Assert.Equal(i == 0, log.Controls[0].Text.Contains("CprGetPortMap"));
+						((Button)log.Controls[1]).PerformClick();
+						if (i == 0)
+							Assert.Equal(log.Controls[0].Text, Clipboard.GetText());
+						log.Close();
+					}
 			}
 		}
 	}

@@ -146,11 +146,14 @@ namespace Lormerio.CprManager
             }
             
             // The workers of the last Stop end within half a second; until then the discovery
-            // worker still holds the UDP port and the wait worker cannot be started again.
+            // worker still holds the UDP port and the wait worker cannot be started again. The
+            // button is disabled meanwhile, so a click during the wait starts no second listen.
+            btnListen.Enabled = false;
             while (bgWrkr_CmdProxy.IsBusy || bgWrkr_ConnectWait.IsBusy)
             {
                 Application.DoEvents();
             }
+            btnListen.Enabled = true;
             this.panelBottom.Controls.Clear();
             m_connectionList.Clear();
             m_addConnectionList.Clear();

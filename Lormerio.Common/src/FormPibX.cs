@@ -441,7 +441,8 @@ namespace Lormerio.Common
         /// <summary>
         /// Runs only when both comment texts are non-null and differ, and prompts only while the
         /// action is not an "All" choice. It returns the comment text the master should keep. For
-        /// example, Append with "a" and "b" gives "a", a dated separator line, then "b".
+        /// example, Append with "a" and "b" gives "a", a dated separator line, then "b". Append to no
+        /// local comments gives the incoming ones.
         /// </summary>
         string CheckComments(string newComments, string curComments, ref CommentAction commentAction)
         {
@@ -464,6 +465,8 @@ namespace Lormerio.Common
                 else if (commentAction == CommentAction.Leave || commentAction == CommentAction.LeaveAll)
                     m_commentsIgnored = true;
             }
+            if (curComments == null && (commentAction == CommentAction.Append || commentAction == CommentAction.AppendAll))
+                curComments = newComments;
             return curComments;
         }
 

@@ -27,6 +27,7 @@ namespace Lormerio.CprLib
         private bool m_setModPerformed;
         private ComPort m_comPort;
         private bool m_txtIpEntered;
+        private bool m_ipRejected;
         private bool m_txtPortEntered;
         private TextBox m_curIpTextBox;
         private TextBox m_curPortTextBox;
@@ -309,6 +310,7 @@ namespace Lormerio.CprLib
                 warningProvider.SetError(m_txtAddrs[i], "");
                 errorProvider.SetError(m_txtAddrs[i], "");
             }
+            m_ipRejected = false;
         }
         /// <summary>
         /// Returns true if control can be modified, false otherwise.
@@ -647,6 +649,7 @@ namespace Lormerio.CprLib
                             txt.Focus();
                         }
                         m_txtIpEntered = false;
+                        m_ipRejected = true;
                         m_lastIpTextBox = m_curIpTextBox;
                         m_curIpTextBox = null;
                         return;
@@ -704,6 +707,7 @@ namespace Lormerio.CprLib
                                 txt.Focus();
                             }
                             m_txtIpEntered = false;
+                            m_ipRejected = true;
                             m_lastIpTextBox = m_curIpTextBox;
                             m_curIpTextBox = null;
                             return;
@@ -752,6 +756,7 @@ namespace Lormerio.CprLib
                                 txt.Focus();
                             }
                             m_txtIpEntered = false;
+                            m_ipRejected = true;
                             m_lastIpTextBox = m_curIpTextBox;
                             m_curIpTextBox = null;
                             return;
@@ -763,6 +768,7 @@ namespace Lormerio.CprLib
             // Clear the entered flag
             //
             m_txtIpEntered = false;
+            m_ipRejected = false;
             //
             // Squash any blanks inputted to the bottom of the list
             //
@@ -955,12 +961,14 @@ namespace Lormerio.CprLib
                 return;
             }
             //
-            // Squash any blanks inputted to the bottom of the list
+            // Squash any blanks inputted to the bottom of the list. While a rejected address
+            // stands in its box, its row matches no service, so no removals are checked until
+            // the address is corrected or emptied.
             //
             if (!m_mouseDown)
             {
                 Squash();
-                if (checkRemoving && CheckForRemovals != null)
+                if (checkRemoving && !m_ipRejected && CheckForRemovals != null)
                 {
                     CheckForRemovals(m_txtAddrs, m_txtPorts);
                 }

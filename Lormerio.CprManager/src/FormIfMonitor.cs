@@ -10,7 +10,7 @@ namespace Lormerio.CprManager
 
 	/// <summary>
 	/// Shows the CPR interface log, read through CprIfWrapper's event log calls; Copy hands the
-	/// text to ClipboardEvent.
+	/// text to ClipboardEvent, and does nothing while the log is empty.
 	/// </summary>
 	public class FormIfMonitor : Form
 	{
@@ -32,7 +32,7 @@ namespace Lormerio.CprManager
 			Button btnCopy = new Button();
 			btnCopy.Text = "Copy";
 			btnCopy.SetBounds(462, 382, 80, 28);
-			btnCopy.Click += delegate { if (ClipboardEvent != null) ClipboardEvent(m_txtLog.Text); };
+			btnCopy.Click += delegate { if (ClipboardEvent != null && m_txtLog.TextLength > 0) ClipboardEvent(m_txtLog.Text); };
 			Button btnClose = new Button();
 			btnClose.Text = "Close";
 			btnClose.DialogResult = DialogResult.Cancel;
